@@ -1,0 +1,128 @@
+using System;
+
+using Android.OS;
+using Android.Content;
+using Android.Database;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using Android.Graphics;
+using Android.Content.Res;
+using Android.Util;
+
+using SmartExtensionCS.Utils.Notification;
+
+
+namespace SmartExtensionCS.Utils.Widget
+{
+	/// <summary>
+	/// Widget image for a single event: a profile picture with time, title and name stacked at the
+	/// bottom.
+	/// </summary>
+	public class SmartWatchNotificationWidgetImage : SmartWatchWidgetImage
+    {
+		private ImageView widgetBg;
+		private ImageView textBg;
+		private AefTextView textTime;
+		private AefTextView textTitle;
+		private AefTextView textName;
+
+		/// <summary>
+		/// The layout must exist before WidgetEvent is assigned, because the drawing fields it uses
+		/// are created in CreateDefultLayout.
+		/// </summary>
+		public SmartWatchNotificationWidgetImage(Context context, NotificationWidgetEvent e) : base(context)
+        {
+			InnerLayoutResId = 0;
+			CreateDefultLayout();
+			
+			BadgeCount = e.Count;
+			WidgetEvent = e;
+		}
+		
+		/// <summary>
+		/// Any exception, such as a null Name, is swallowed, leaving a partly drawn image.
+		/// </summary>
+		protected override void Draw ()
+		{
+            try
+            {
+            Bitmap img = WidgetEvent.ProfileImage;
+			if (img != null)
+			{
+				widgetBg.SetImageBitmap(img);
+				// The text background is shown only when a picture exists, so text over the plain
+				// background has no backing strip.
+				textBg.Visibility = ViewStates.Visible;
+			}
+
+			textTitle.Text = WidgetEvent.Title;
+			// Time is shown as raw milliseconds.
+			textTime.Text = WidgetEvent.Time.ToString();
+			textName.Text = WidgetEvent.Name.ToString();
+            }
+            catch (Exception e)
+            {
+               
+            }
+		}
+		
+		protected override void CreateDefultLayout ()
+		{
+			SmartExtensionDeviceData.SmartWatchDeviceData sd = SmartExtensionDeviceData.Instance.SmartWatch;
+			// root_ and l_l must be set before the base layout call, which is given the new l_l.
+			root_ = new LinearLayout(Context);
+			root_.LayoutParameters = new ViewGroup.LayoutParams(OuterWidth, OuterHeight);
+
+            l_l = new LinearLayout(Context);
+            base.CreateDefultLayout();
+			
+			RelativeLayout r_l = new RelativeLayout(Context);
+			r_l.LayoutParameters = new ViewGroup.LayoutParams(InnerWidth, InnerHeight);
+
+			widgetBg = new ImageView(Context);
+			widgetBg.SetScaleType(ImageView.ScaleType.FitXy);
+		    r_l.AddView(widgetBg);
+
+			textBg = new ImageView(Context);
+			RelativeLayout.LayoutParams rlp = new RelativeLayout.LayoutParams(sd.WidgetTextBackgroundWidth, sd.WidgetTextBackgroundHeight);
+	        // The views have no IDs assigned here, so the ID-based rules depend on whatever Id the
+	        // views already return.
+	        rlp.AddRule(LayoutRules.AlignParentBottom, r_l.Id);
+			textBg.SetImageBitmap(sd.TextBgImage);
+			textBg.SetScaleType(ImageView.ScaleType.FitEnd);
+			textBg.Visibility = ViewStates.Gone;
+			r_l.AddView(textBg, rlp);
+
+			textTime = new AefTextView(Context, null);
+			rlp = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
+			rlp.AddRule(LayoutRules.AlignParentBottom, r_l.Id);
+			rlp.AddRule(LayoutRules.AlignParentLeft, r_l.Id);
+            rlp.LeftMargin = 3;
+			textTime.SetTextColor(sd.TextColorGray);
+			textTime.TextSize = sd.WidgetTimeTextSize;
+			r_l.AddView(textTime, rlp);
+
+			textTitle = new AefTextView(Context, null);
+			rlp = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
+			rlp.AddRule(LayoutRules.AlignLeft, textTime.Id);
+			rlp.AddRule(LayoutRules.AlignBottom, textTime.Id);
+            // The margins 16 and 17 stack title above time and name above title.
+            rlp.BottomMargin = 16;
+			textTitle.SetTextColor(sd.TextColorWhite);
+			textTitle.TextSize = sd.TextSizeSmall;
+			r_l.AddView(textTitle, rlp);
+
+			textName = new AefTextView(Context, null);
+			rlp = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
+			rlp.AddRule(LayoutRules.AlignLeft, textTime.Id);
+			rlp.AddRule(LayoutRules.AlignBottom, textTitle.Id);
+            rlp.BottomMargin = 17;
+			textName.SetTextColor(sd.TextColorWhite);
+			textName.TextSize = sd.TextSizeNormal;
+			r_l.AddView(textName, rlp);
+
+			l_l.AddView(r_l);
+		}
+    }
+}

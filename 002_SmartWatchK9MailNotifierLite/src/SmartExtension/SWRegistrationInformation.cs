@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using SmartExtensionCS.Aef.Notification;
+using SmartExtensionCS.MessageTypeDef;
+using SmartExtensionCS.Utils;
+using SmartExtensionCS.Utils.Constants;
+using SmartExtensionCS.Utils.Registration;
+using SmartWatchK9MailNotifierLite.Logger;
+using Aef = SmartExtensionCS.Aef;
+
+namespace SmartWatchK9MailNotifierLite.SmartExtension
+{
+	/// <summary>
+	/// Describes this extension to the watch host: required API levels, the extension record and
+	/// one notification source.
+	/// </summary>
+	public class SWRegistrationInformation : RegistrationInformation
+	{
+		private Context Context {get;set;}
+		
+		public SWRegistrationInformation (Context context)
+		{
+			if (context == null) {
+				throw new ArgumentNullException ("context");
+			}
+			this.Context = context;
+		}
+	
+		/// <summary>
+		/// 0 means the extension needs no control, sensor or widget API; only the notification API
+		/// is required, at version 1.
+		/// </summary>
+		public override int RequiredControlApiVersion {
+			get {
+				return 0;
+			}
+		}
+	
+		public override int RequiredNotificationApiVersion {
+			get {
+				return 1;
+			}
+		}
+	
+		public override int RequiredSensorApiVersion {
+			get {
+				return 0;
+			}
+		}
+	
+		public override int RequiredWidgetApiVersion {
+			get {
+				return 0;
+			}
+		}
+
+		public override ContentValues ExtensionRegistrationConfiguration {
+			get {
+				// The icon variable names look swapped against the column names they fill below;
+				// they are used as they stand.
+				var iconHost = ExtensionUtils.GetUriString (Context, Resource.Drawable.icon_extension);
+				var iconExt = ExtensionUtils.GetUriString (Context, Resource.Drawable.Icon);
+				
+				var configurationText = Context.GetString (Resource.String.PreferenceTitle);
+				var extensionName = Context.GetString (Resource.String.ExtensionName);
+				
+				// Must equal the Register name on SWPreferenceActivity so the host can launch the
+				// settings screen.
+				var configurationAcitivyt = "jp.android.zentano.SmartWatchK9MailNotifierLite.SWPreferenceActivity";
+				
+				var rc = new ContentValues ();
+				rc.Put (Aef.Registration.ExtensionColumns.ConfigurationActivity, configurationAcitivyt);
+				rc.Put (Aef.Registration.ExtensionColumns.ConfigurationText, configurationText);
+				rc.Put (Aef.Registration.ExtensionColumns.ExtensionIconUri, iconHost);					// Image Resouce
+				// Must be the same key given to the ExtensionService base constructor.
+				rc.Put (Aef.Registration.ExtensionColumns.ExtensionKey, SWNotificationService.ExtensionKey);
+				rc.Put (Aef.Registration.ExtensionColumns.HostAppIconUri, iconExt);						// Image Resource
+				rc.Put (Aef.Registration.ExtensionColumns.Name, extensionName);		
+				rc.Put (Aef.Registration.ExtensionColumns.NotificationApiVersion, RequiredNotificationApiVersion);	// ApiVersion, Max3
+				rc.Put (Aef.Registration.ExtensionColumns.PackageName, Context.PackageName);
+				return rc;
+			}
+		}
+		
+		/// <summary>
+		/// Returns exactly one source, identified by ExtensionSpecificId.
+		/// </summary>
+		public override ContentValues[] SourceRegistrationConfigurations {
+			get {
+				var rcs = new List<ContentValues> ();
+				rcs.Add (GetSourceRegistrationConfiguration (SWNotificationService.ExtensionSpecificId));
+				return rcs.ToArray ();
+			}
+		}
+
+		public ContentValues GetSourceRegistrationConfiguration (string extensionSpeceficId)
+		{
+			ContentValues rc = null;
+			
+			var iconIncomingCall = ExtensionUtils.GetUriString (Context, Resource.Drawable.icn_30x30_message_notification);
+			var iconIncomingCall2 = ExtensionUtils.GetUriString (Context, Resource.Drawable.icn_18x18_message_notification);
+			var iconIncomingCallBlackWhyte = ExtensionUtils.GetUriString (Context, Resource.Drawable.icn_18x18_black_white_message_notification);
+			var actionEventRemove = Context.GetString (Resource.String.ActionEventRemove);
+			// Both strings are loaded but never put into the source configuration.
+			var unused1 = Context.GetString (Resource.String.ActionEventOpen);
+			var unused2 = Context.GetString (Resource.String.ActionEventReply);
+			var sourceName = Context.GetString (Resource.String.ExtensionSourceName);
+			var ttsText = Context.GetString (Resource.String.TextToSpeech);
+			// Milliseconds since the Unix epoch, taken when the configuration is built.
+			var updateTime = Java.Lang.JavaSystem.CurrentTimeMillis ();
+			
+			#region ContentValue Configuration
+			
+			// If a Put fails, the error is logged and rc may be partly filled, or null if
+			// construction failed.
+			try {
+				rc = new ContentValues ();
+				
+				// Only one action, Remove, is offered for events from this source.
+				rc.Put (Aef.Notification.SourceColumns.Action1, actionEventRemove);
+				rc.Put (Aef.Notification.SourceColumns.IconUri1, iconIncomingCall);
+				rc.Put (Aef.Notification.SourceColumns.IconUri2, iconIncomingCall2);
+				rc.Put (Aef.Notification.SourceColumns.IconUriBlackwhite, iconIncomingCallBlackWhyte);
+				rc.Put (Aef.Notification.SourceColumns.UpdateTime, updateTime);
+				rc.Put (Aef.Notification.SourceColumns.Name, sourceName);
+				rc.Put (Aef.Notification.SourceColumns.ExtensionSpecificId, extensionSpeceficId);
+				rc.Put (Aef.Notification.SourceColumns.PackageName, Context.PackageName);
+				rc.Put (Aef.Notification.SourceColumns.TextToSpeech, ttsText);
+				rc.Put (Aef.Notification.SourceColumns.Enabled, true);
+				#endregion
+				
+			} catch (Exception ex) {
+				LorneBex.Error ("An error occured while createing ContentValue.", ex);
+			}
+			return rc;
+		}
+	}
+}
