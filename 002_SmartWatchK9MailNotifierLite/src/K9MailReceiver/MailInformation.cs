@@ -40,6 +40,10 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 
 		public Uri Uri { get; internal set; }
 
+		/// <summary>
+		/// Plain-text preview from the provider's "preview" column; the intent parser never sets
+		/// it, so it stays null unless FindMail matched a row.
+		/// </summary>
 		public string Preview { get; internal set; }
 		
 		/// <summary>

@@ -92,9 +92,9 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 		public static void SendShowMessageIntent(Context context, string title, string body) 
 		{
 			try {
-				// Sends the title and body as a show-message action to SWPreferenceActivity
+				// Sends the title and body as a show-message action to SWNotificationService
 				// through StartService; any failure only logs.
-				global::Android.Content.Intent intent = new global::Android.Content.Intent(context, typeof(SWPreferenceActivity));
+				global::Android.Content.Intent intent = new global::Android.Content.Intent(context, typeof(SWNotificationService));
 				intent.SetAction("jp.android.zentano.smartwatchk9mailntifier.intents.showmessage");
 				intent.PutExtra("title", title);
 				intent.PutExtra("body", body);

@@ -5,7 +5,7 @@ using Android.Net;
 using Android.OS;
 using Android.Preferences;
 using Java.Util;
-using SmartExtensionCS.Aef.Notification;
+using static SmartExtensionCS.Aef.Notification;
 using SmartExtensionCS.Utils;
 using SmartExtensionCS.Utils.Constants;
 using SmartExtensionCS.Utils.Notification;

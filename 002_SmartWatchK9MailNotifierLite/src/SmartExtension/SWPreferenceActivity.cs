@@ -131,7 +131,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			{
 				// Toast choice depends only on whether the result equals
 				// NotificationUtil.InvalidID.
-				if (result != NotificationUtil.InvalidID) {
+				if (result == NotificationUtil.InvalidID) {
 					Android.Widget.Toast.MakeText (Context, Resource.String.ResultFailed_DelevetEvents, Android.Widget.ToastLength.Short).Show ();
 				} else {
 					Android.Widget.Toast.MakeText (Context, Resource.String.ResultSucceeded_DeleteEvents, Android.Widget.ToastLength.Short).Show ();

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Android.Content;
-using SmartExtensionCS.Aef.Notification;
-using SmartExtensionCS.MessageTypeDef;
+using static SmartExtensionCS.Aef.Notification;
 using SmartExtensionCS.Utils;
 using SmartExtensionCS.Utils.Constants;
 using SmartExtensionCS.Utils.Registration;

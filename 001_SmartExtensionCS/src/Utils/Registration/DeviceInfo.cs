@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Android.Content;
 using Android.Database;
 using SmartExtensionCS.Utils.Sensor;
-using SmartExtensionCS.Aef.Registration;
+using static SmartExtensionCS.Aef.Registration;
 
 namespace SmartExtensionCS.Utils.Registration
 {
@@ -83,10 +83,48 @@ namespace SmartExtensionCS.Utils.Registration
         }
 
         private AccessorySensor[] accessorySensors_;
+        /// <summary>
+        /// Same caching rule as Displays; each sensor row comes with its sensor_type row.
+        /// </summary>
         public AccessorySensor[] Sensors
         {
             get
             {
+                if (accessorySensors_ == null)
+                {
+                    List<AccessorySensor> sensorList = new List<AccessorySensor>();
+                    ICursor cursor = null;
+                    try
+                    {
+                        cursor = Context.ContentResolver.Query(Aef.Registration.Sensor.Uri, null, String.Format("{0} = ?", SensorColumns.DeviceId), new string[] { this.ID.ToString() }, null);
+                        if (cursor != null)
+                        {
+                            while (cursor.MoveToNext())
+                            {
+                                int sensorId = cursor.GetInt(cursor.GetColumnIndexOrThrow(SensorColumns.SensorId));
+                                AccessorySensorType type = GetSensorType(cursor.GetLong(cursor.GetColumnIndexOrThrow(SensorColumns.SensorTypeId)));
+                                bool isInterruptSupported = cursor.GetInt(cursor.GetColumnIndexOrThrow(SensorColumns.SupportsSensorInterrupt)) == 1;
+                                string name = cursor.GetString(cursor.GetColumnIndexOrThrow(SensorColumns.Name));
+                                int resolution = cursor.GetInt(cursor.GetColumnIndexOrThrow(SensorColumns.Resolution));
+                                int minimumDelay = cursor.GetInt(cursor.GetColumnIndexOrThrow(SensorColumns.MinimumDelay));
+                                int maximumRange = cursor.GetInt(cursor.GetColumnIndexOrThrow(SensorColumns.MaximumRange));
+                                sensorList.Add(new AccessorySensor(Context, HostApplicationPackageName, sensorId, type, isInterruptSupported, name, resolution, minimumDelay, maximumRange));
+                            }
+                        }
+                        accessorySensors_ = sensorList.ToArray();
+                    }
+                    catch (Exception e)
+                    {
+                        if (Dbg.DEBUG) Dbg.Warn("Failed to query sensors" + e.ToString());
+                    }
+                    finally
+                    {
+                        if (cursor != null)
+                        {
+                            cursor.Close();
+                        }
+                    }
+                }
                 return accessorySensors_;
             }
         }
@@ -152,6 +190,37 @@ namespace SmartExtensionCS.Utils.Registration
             this.WidgetWidth = widgetWidth;
             this.WidgetHeight = widgetHeight;
             this.Vibrator = vibrator;
+        }
+
+        /// <summary>
+        /// Returns null when there is no matching row or the query fails.
+        /// </summary>
+        private AccessorySensorType GetSensorType(long id)
+        {
+            AccessorySensorType sensorType = null;
+            ICursor cursor = null;
+            try
+            {
+                cursor = Context.ContentResolver.Query(SensorType.Uri, null, String.Format("{0} = ?", SensorTypeColumns.Id), new string[] { id.ToString() }, null);
+                if (cursor != null && cursor.MoveToFirst())
+                {
+                    string type = cursor.GetString(cursor.GetColumnIndexOrThrow(SensorTypeColumns.Type));
+                    bool isDelicateData = cursor.GetInt(cursor.GetColumnIndexOrThrow(SensorTypeColumns.DelicateSensorData)) == 1;
+                    sensorType = new AccessorySensorType(id, type, isDelicateData);
+                }
+            }
+            catch (Exception e)
+            {
+                if (Dbg.DEBUG) Dbg.Warn("Failed to query sensor type" + e.ToString());
+            }
+            finally
+            {
+                if (cursor != null)
+                {
+                    cursor.Close();
+                }
+            }
+            return sensorType;
         }
 
         /// <summary>

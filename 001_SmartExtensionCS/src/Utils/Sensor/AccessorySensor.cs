@@ -91,12 +91,12 @@ namespace SmartExtensionCS.Utils.Sensor
         }
 
         /// <summary>
-        /// Only detaches the handler; the socket and reader thread stay open, and readings keep
-        /// being decoded and dropped.
+        /// Detaches the handler, closes the socket and reader thread, and tells the host to stop.
         /// </summary>
         public void UnregisterHandler()
         {
             OnSensored = null;
+            CloseSocket();
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace SmartExtensionCS.Utils.Sensor
 
         private void SendSensorStopListeningIntent()
         {
-            var sendIntent = new Intent("com.sonyericsson.extras.aef.sensor.REGISTER_LISTENER");
+            var sendIntent = new Intent(Aef.Sensor.Intents.SensorUnregisterListenerIntent);
             sendIntent.PutExtra(Aef.Sensor.Intents.ExtraSensorId, SensorId);
             SendToHostApp(sendIntent);
         }
@@ -207,8 +207,7 @@ namespace SmartExtensionCS.Utils.Sensor
                 while (thread_.IsAlive)
                 {
                     AccessorySensorEventArgs data = DecodeSensorData(stream);
-                    // Decoded data is dropped while no handler is registered; data may be null
-                    // when DecodeSensorData sees an empty stream.
+                    // Decoded data is dropped while no handler is registered.
                     if (OnSensored != null)
                     {
                         OnSensored(this, data);
@@ -226,15 +225,11 @@ namespace SmartExtensionCS.Utils.Sensor
 
         /// <summary>
         /// One record is a 32-bit sensor id, a 64-bit timestamp, a 32-bit value count, then that
-        /// many 32-bit floats, read with BinaryReader's little-endian order.
+        /// many 32-bit floats, read with BinaryReader's little-endian order. The end of the stream
+        /// throws, which ends the reader thread.
         /// </summary>
         private AccessorySensorEventArgs DecodeSensorData(System.IO.Stream istream)
         {
-            // Reading Length requires a seekable stream; a zero length yields null instead of a
-            // record.
-            if (istream.Length == 0)
-                return null;
-
             var d = new System.IO.BinaryReader(istream);
             var sensor_id = d.ReadInt32();
             var timestamp = d.ReadInt64();

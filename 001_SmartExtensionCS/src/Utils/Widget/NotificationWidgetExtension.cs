@@ -11,7 +11,8 @@ using SmartExtensionCS.Utils.Widget;
 using SmartExtensionCS.Utils.Control;
 using SmartExtensionCS.Utils.Registration;
 using SmartExtensionCS.Utils.Notification;
-using SmartExtensionCS.Aef.Notification;
+using SmartExtensionCS.Utils.Constants;
+using static SmartExtensionCS.Aef.Notification;
 using SmartExtensionCS.Aef.Control;
 
 using Android.Content;
@@ -38,7 +39,10 @@ namespace SmartExtensionCS.Utils.Widget
 	        EventColumns.ContactsReference,
 	        EventColumns.FriendKey,
 	        EventColumns.Message,
-	        EventColumns.PublishedTime
+	        EventColumns.PublishedTime,
+	        EventColumns.ProfileImageUri,
+	        EventColumns.Title,
+	        EventColumns.SourceId
 	    };
 
         protected EventContentObserver Observer { get; set; }
@@ -225,11 +229,13 @@ namespace SmartExtensionCS.Utils.Widget
                     if(cursor != null && !cursor.MoveToFirst())
                     {
                         cursor.Close();
+                        cursor = null;
                     }
                 }
                 else
                 {
                     cursor.Close();
+                    cursor = null;
                 }
             }
             return cursor;

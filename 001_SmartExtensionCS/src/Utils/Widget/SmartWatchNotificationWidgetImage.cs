@@ -57,8 +57,7 @@ namespace SmartExtensionCS.Utils.Widget
 			}
 
 			textTitle.Text = WidgetEvent.Title;
-			// Time is shown as raw milliseconds.
-			textTime.Text = WidgetEvent.Time.ToString();
+			textTime.Text = ExtensionUtils.GetFormattedTime(WidgetEvent.Time);
 			textName.Text = WidgetEvent.Name.ToString();
             }
             catch (Exception e)
