@@ -77,7 +77,7 @@ namespace Device
 				Console.Error.WriteLine(Usage);
 				return 1;
 			} catch (Exception e) {
-				Console.Error.WriteLine("Error: " + e);
+				Console.Error.WriteLine("Error: " + e.GetType().FullName + ": " + e.Message);
 				return 1;
 			}
 		}

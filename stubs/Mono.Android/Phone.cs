@@ -62,7 +62,7 @@ namespace Android.App
 
 		internal void Print(string line) => Output.WriteLine(line);
 
-		/// <summary>Installs an app: its manifest and Resources/ are read from the assembly's folder.</summary>
+		/// <summary>Installs an app: its manifest and Resources/ are read from the folder named after the assembly, beside it.</summary>
 		public AppPackage Install(Assembly assembly)
 		{
 			return Add(new AppPackage(assembly));
@@ -269,7 +269,7 @@ namespace Android.App
 		internal AppPackage(Assembly assembly)
 		{
 			Assembly = assembly;
-			Folder = System.IO.Path.GetDirectoryName(assembly.Location);
+			Folder = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(assembly.Location), assembly.GetName().Name);
 			string manifest = System.IO.Path.Combine(Folder, "Properties", "AndroidManifest.xml");
 			if (File.Exists(manifest))
 			{
@@ -305,7 +305,7 @@ namespace Android.App
 		public string Name { get; }
 		/// <summary>Null for a package added with Phone.AddPackage.</summary>
 		public Assembly Assembly { get; }
-		/// <summary>The folder of the assembly; null for a package added with Phone.AddPackage.</summary>
+		/// <summary>The package's folder beside the assembly, named after it; null for a package added with Phone.AddPackage.</summary>
 		public string Folder { get; }
 		/// <summary>android:versionCode of Properties/AndroidManifest.xml.</summary>
 		public int VersionCode { get; }
