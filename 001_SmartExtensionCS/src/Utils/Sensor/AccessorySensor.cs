@@ -17,6 +17,7 @@ namespace SmartExtensionCS.Utils.Sensor
         /// </summary>
         protected event EventHandler<AccessorySensorEventArgs> OnSensored;
         private LocalServerSocket sock_;
+        private LocalSocket client_;
         protected Thread thread_;
 
         public Context Context { get; protected set; }
@@ -142,6 +143,11 @@ namespace SmartExtensionCS.Utils.Sensor
                 {
                     sock_.Close();
                     sock_ = null;
+                    if (client_ != null)
+                    {
+                        client_.Close();
+                        client_ = null;
+                    }
                 }
                 catch (Exception e)
                 {
@@ -201,7 +207,8 @@ namespace SmartExtensionCS.Utils.Sensor
         {
             try
             {
-                var stream = sock_.Accept().InputStream;
+                client_ = sock_.Accept();
+                var stream = client_.InputStream;
                 // Loops while the thread is alive, so it stops only through an exception such as a
                 // closed stream.
                 while (thread_.IsAlive)
