@@ -70,6 +70,7 @@ namespace Tests
 			phone.Insert(Aef.Notification.Event.Uri, "sourceId", 1, "message", "one", "readStatus", 0);
 			StartSettings(phone).FindPreference("delete_events").PerformClick();
 			phone.Phone.Dialogs.Last().Click(false);
+			Assert.Empty(phone.Phone.Dialogs);
 			Assert.Single(phone.Rows(Aef.Notification.Event.Uri));
 			Assert.Empty(phone.Phone.Toasts);
 

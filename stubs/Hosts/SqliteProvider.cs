@@ -22,7 +22,7 @@ namespace Hosts
 	{
 		readonly IDictionary<string, string> keyColumns;
 		readonly string schema;
-		HashSet<string> tables;
+		bool created;
 
 		/// <summary>The authority the provider answers.</summary>
 		public string Authority { get; }
@@ -43,18 +43,11 @@ namespace Hosts
 		SqliteConnection Open()
 		{
 			var connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = DatabasePath, Pooling = false }.ToString());
-			if (tables == null) {
+			if (!created) {
 				Directory.CreateDirectory(Path.GetDirectoryName(DatabasePath));
 				connection.Open();
-				Execute(connection, schema, null);
-				var names = new HashSet<string>();
-				using (var command = connection.CreateCommand()) {
-					command.CommandText = "SELECT name FROM sqlite_master WHERE type IN ('table', 'view')";
-					using (var reader = command.ExecuteReader())
-						while (reader.Read())
-							names.Add(reader.GetString(0));
-				}
-				tables = names;
+				Execute(connection, schema);
+				created = true;
 			} else {
 				connection.Open();
 			}
@@ -65,8 +58,6 @@ namespace Hosts
 		(string Table, string Key, string Row) Target(Uri uri)
 		{
 			var segments = (uri.Path ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries);
-			if (segments.Length < 1 || segments.Length > 2 || !tables.Contains(segments[0]))
-				throw new Java.Lang.IllegalArgumentException("Unknown URI " + uri);
 			string key;
 			if (!keyColumns.TryGetValue(segments[0], out key))
 				key = "_id";
@@ -81,14 +72,8 @@ namespace Hosts
 		{
 			var parts = new List<string>();
 			var args = selectionArgs ?? new string[0];
-			if (!string.IsNullOrWhiteSpace(selection)) {
-				int count;
-				parts.Add("(" + NumberPlaceholders(selection, first, out count) + ")");
-				if (args.Length > count)
-					throw new Java.Lang.IllegalArgumentException(string.Format("Too many bind arguments: {0} given, the selection has {1}", args.Length, count));
-			} else if (args.Length > 0) {
-				throw new Java.Lang.IllegalArgumentException("Bind arguments without a selection");
-			}
+			if (!string.IsNullOrWhiteSpace(selection))
+				parts.Add("(" + NumberPlaceholders(selection, first) + ")");
 			for (int i = 0; i < args.Length; i++)
 				command.Parameters.AddWithValue("?" + (first + i), (object)args[i] ?? DBNull.Value);
 			if (target.Row != null) {
@@ -104,11 +89,10 @@ namespace Hosts
 		/// Rewrites each <c>?</c> (or <c>?N</c>) outside literals, quoted names and comments as
 		/// <c>?(first+N-1)</c>, since Microsoft.Data.Sqlite binds parameters by name only.
 		/// </summary>
-		static string NumberPlaceholders(string sql, int first, out int count)
+		static string NumberPlaceholders(string sql, int first)
 		{
 			var result = new StringBuilder();
 			int next = 0;
-			count = 0;
 			for (int i = 0; i < sql.Length; i++) {
 				char c = sql[i];
 				char close = c == '\'' ? '\'' : c == '"' ? '"' : c == '`' ? '`' : c == '[' ? ']' : '\0';
@@ -141,7 +125,6 @@ namespace Hosts
 					result.Append(c);
 				}
 			}
-			count = next;
 			return result.ToString();
 		}
 
@@ -150,11 +133,10 @@ namespace Hosts
 			return "\"" + name.Replace("\"", "\"\"") + "\"";
 		}
 
-		static int Execute(SqliteConnection connection, string sql, Action<SqliteCommand> bind)
+		static int Execute(SqliteConnection connection, string sql)
 		{
 			using (var command = connection.CreateCommand()) {
 				command.CommandText = sql;
-				bind?.Invoke(command);
 				return command.ExecuteNonQuery();
 			}
 		}
@@ -174,7 +156,7 @@ namespace Hosts
 					: string.Join(", ", projection.Select(p => p == "_count" ? "count(*) OVER () AS _count" : p));
 				var sql = "SELECT " + columns + " FROM " + Quote(target.Table) + Where(command, target, selection, selectionArgs, 1);
 				if (!string.IsNullOrWhiteSpace(sortOrder))
-					sql += sortOrder.TrimStart().StartsWith("limit ", StringComparison.OrdinalIgnoreCase) ? " " + sortOrder : " ORDER BY " + sortOrder;
+					sql += " ORDER BY " + sortOrder;
 				command.CommandText = sql;
 				using (var reader = command.ExecuteReader()) {
 					var names = Enumerable.Range(0, reader.FieldCount).Select(reader.GetName).ToArray();
@@ -196,8 +178,6 @@ namespace Hosts
 			using (var connection = Open())
 			using (var command = connection.CreateCommand()) {
 				var target = Target(uri);
-				if (target.Row != null)
-					throw new Java.Lang.IllegalArgumentException("Cannot insert into a row URI " + uri);
 				var keys = values == null ? new List<string>() : values.KeySet().ToList();
 				for (int i = 0; i < keys.Count; i++)
 					command.Parameters.AddWithValue("?" + (i + 1), Value(values.Get(keys[i])));
@@ -217,8 +197,6 @@ namespace Hosts
 			using (var command = connection.CreateCommand()) {
 				var target = Target(uri);
 				var keys = values == null ? new List<string>() : values.KeySet().ToList();
-				if (keys.Count == 0)
-					throw new Java.Lang.IllegalArgumentException("Empty values");
 				for (int i = 0; i < keys.Count; i++)
 					command.Parameters.AddWithValue("?" + (i + 1), Value(values.Get(keys[i])));
 				command.CommandText = "UPDATE " + Quote(target.Table) + " SET "

@@ -83,7 +83,6 @@ CREATE VIEW IF NOT EXISTS source_event AS SELECT source.*, event.sourceId, event
 		{
 			public LocalSocket Socket;
 			public bool Closed;
-			public Task Task;
 		}
 
 		readonly Phone phone;
@@ -107,13 +106,6 @@ CREATE VIEW IF NOT EXISTS source_event AS SELECT source.*, event.sourceId, event
 		{
 			lock (sync)
 				this.readings[sensorId] = readings;
-		}
-
-		/// <summary>The task connecting and writing to a sensor's listener (null if none); done once the readings are written.</summary>
-		public Task SensorTask(int sensorId)
-		{
-			lock (sync)
-				return connections.TryGetValue(sensorId, out var connection) ? connection.Task : null;
 		}
 
 		public override void OnReceive(Context context, Intent intent)
@@ -161,7 +153,7 @@ CREATE VIEW IF NOT EXISTS source_event AS SELECT source.*, event.sourceId, event
 				connections[sensorId] = connection;
 				records = readings.TryGetValue(sensorId, out var r) ? r : Array.Empty<(long Timestamp, float[] Values)>();
 			}
-			connection.Task = Task.Run(() => {
+			Task.Run(() => {
 				try {
 					var socket = new LocalSocket();
 					socket.Connect(new LocalSocketAddress(socketName));

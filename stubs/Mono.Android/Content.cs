@@ -1,7 +1,6 @@
 // Part of the stand-in for the Android platform (Mono.Android): Android.Content (contexts, intents, content), .PM and .Res.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -31,9 +30,9 @@ namespace Android.Content
 		}
 
 		/// <summary>Stand-in only: the phone this context runs on.</summary>
-		public Phone Phone => phone ?? throw new InvalidOperationException(GetType().Name + " is not attached to a Phone");
+		public Phone Phone => phone;
 		/// <summary>Stand-in only: the package this context belongs to.</summary>
-		public AppPackage Package => package ?? throw new InvalidOperationException(GetType().Name + " is not attached to a Phone");
+		public AppPackage Package => package;
 
 		public string PackageName => Package.Name;
 		public ContentResolver ContentResolver => Phone.ContentResolver;
@@ -42,7 +41,6 @@ namespace Android.Content
 		public string GetString(int resId) => Package.GetString(resId);
 		public string GetText(int resId) => Package.GetString(resId);
 
-		public void SendBroadcast(Intent intent) => Phone.SendBroadcast(intent);
 		/// <summary>The permission is not checked.</summary>
 		public void SendBroadcast(Intent intent, string receiverPermission) => Phone.SendBroadcast(intent);
 		public void StartService(Intent service) => Phone.StartService(service);
@@ -70,18 +68,10 @@ namespace Android.Content
 	[Flags]
 	public enum ActivityFlags
 	{
-		ClearTop = 0x04000000,
 		NewTask = 0x10000000,
-		SingleTop = 0x20000000,
-		NoHistory = 0x40000000,
 	}
 
-	public class DialogClickEventArgs : EventArgs
-	{
-		public DialogClickEventArgs(int which) { Which = which; }
-		/// <summary>-1 positive button, -2 negative button (DialogInterface.BUTTON_*).</summary>
-		public int Which { get; }
-	}
+	public class DialogClickEventArgs : EventArgs { }
 
 	/// <summary>An intent: action, data, explicit component, package, flags and extras.</summary>
 	public class Intent
@@ -107,7 +97,7 @@ namespace Android.Content
 			foreach (var e in o.extras) extras[e.Key] = e.Value;
 		}
 
-		public string Action { get; set; }
+		public string Action { get; private set; }
 		public Uri Data { get; private set; }
 		public string Package { get; private set; }
 		public ActivityFlags Flags { get; private set; }
@@ -115,8 +105,6 @@ namespace Android.Content
 		public Type Component { get; private set; }
 		/// <summary>Stand-in only: a component named by full, short or [Register] name, resolved when the intent is used.</summary>
 		public string ComponentName { get; set; }
-		/// <summary>Stand-in only: the extras, read only.</summary>
-		public IDictionary<string, object> Extras => new ReadOnlyDictionary<string, object>(extras);
 
 		public Intent SetAction(string action) { Action = action; return this; }
 		public Intent SetData(Uri data) { Data = data; return this; }
@@ -124,7 +112,7 @@ namespace Android.Content
 		public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
 		public Intent SetClass(Context packageContext, Type cls)
 		{
-			Component = cls ?? throw new ArgumentNullException(nameof(cls));
+			Component = cls;
 			componentPackage = packageContext?.PackageName;
 			return this;
 		}
@@ -133,18 +121,13 @@ namespace Android.Content
 		public Intent PutExtra(string name, int value) => Put(name, value);
 		public Intent PutExtra(string name, long value) => Put(name, value);
 		public Intent PutExtra(string name, bool value) => Put(name, value);
-		public Intent PutExtra(string name, float[] value) => Put(name, value);
-		public Intent PutExtra(string name, Java.IO.ISerializable value) => Put(name, value);
 		public Intent PutExtra(string name, IParcelable value) => Put(name, value);
 		private Intent Put(string name, object value) { extras[name] = value; return this; }
 
-		public bool HasExtra(string name) => extras.ContainsKey(name);
 		/// <summary>Like Android, a value of another type gives the default (null for objects).</summary>
 		public string GetStringExtra(string name) => Get<string>(name, null);
 		public int GetIntExtra(string name, int defaultValue) => Get(name, defaultValue);
-		public long GetLongExtra(string name, long defaultValue) => Get(name, defaultValue);
 		public bool GetBooleanExtra(string name, bool defaultValue) => Get(name, defaultValue);
-		public float[] GetFloatArrayExtra(string name) => Get<float[]>(name, null);
 		public Java.IO.ISerializable GetSerializableExtra(string name) => Get<Java.IO.ISerializable>(name, null);
 		public IParcelable GetParcelableExtra(string name) => Get<IParcelable>(name, null);
 		private T Get<T>(string name, T defaultValue) => extras.TryGetValue(name, out object v) && v is T t ? t : defaultValue;
@@ -236,7 +219,6 @@ namespace Android.Content
 	/// <summary>A content provider: the resolver hands it the calls for its authority.</summary>
 	public abstract class ContentProvider
 	{
-		public Context Context { get; internal set; }
 		public abstract ICursor Query(Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder);
 		public abstract Uri Insert(Uri uri, ContentValues values);
 		public abstract int Update(Uri uri, ContentValues values, string selection, string[] selectionArgs);
@@ -291,7 +273,7 @@ namespace Android.Content
 
 		public void RegisterContentObserver(Uri uri, bool notifyForDescendents, ContentObserver observer)
 		{
-			observers.Add((uri, notifyForDescendents, observer ?? throw new ArgumentNullException(nameof(observer))));
+			observers.Add((uri, notifyForDescendents, observer));
 		}
 
 		public void UnregisterContentObserver(ContentObserver observer)
@@ -320,7 +302,7 @@ namespace Android.Content
 		private static bool IsPrefix(string[] prefix, string[] all) => prefix.Zip(all, (a, b) => a == b).All(x => x);
 
 		/// <summary>
-		/// Opens "android.resource://package/id" (or ".../type/name") from an installed package, and
+		/// Opens "android.resource://package/id" from an installed package, and
 		/// "file://" paths. Anything else throws Java.IO.FileNotFoundException.
 		/// </summary>
 		public Stream OpenInputStream(Uri uri)
@@ -335,10 +317,6 @@ namespace Android.Content
 				{
 					path = package.GetResourcePath(id);
 				}
-				else if (package != null && segments.Count == 2)
-				{
-					path = package.FindResourceFile(segments[0], segments[1]);
-				}
 				if (path != null) return File.OpenRead(path);
 				throw new Java.IO.FileNotFoundException("Resource does not exist: " + uri);
 			}
@@ -349,8 +327,6 @@ namespace Android.Content
 	public interface ISharedPreferences
 	{
 		int GetInt(string key, int defValue);
-		string GetString(string key, string defValue);
-		bool GetBoolean(string key, bool defValue);
 		ISharedPreferencesEditor Edit();
 	}
 
@@ -358,8 +334,6 @@ namespace Android.Content
 	public interface ISharedPreferencesEditor : IDisposable
 	{
 		ISharedPreferencesEditor PutInt(string key, int value);
-		ISharedPreferencesEditor PutString(string key, string value);
-		ISharedPreferencesEditor PutBoolean(string key, bool value);
 		bool Commit();
 	}
 }
@@ -369,15 +343,11 @@ namespace Android.Content.PM
 	[Flags]
 	public enum PackageInfoFlags
 	{
-		Activities = 1,
-		Receivers = 2,
-		Services = 4,
 		MetaData = 128,
 	}
 
 	public class PackageInfo
 	{
-		public string PackageName { get; internal set; }
 		public int VersionCode { get; internal set; }
 	}
 
@@ -387,16 +357,10 @@ namespace Android.Content.PM
 		private readonly Phone phone;
 		internal PackageManager(Phone phone) { this.phone = phone; }
 
-		/// <summary>Throws NameNotFoundException when the package is not installed.</summary>
 		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
 		{
-			AppPackage package = phone.GetPackage(packageName) ?? throw new NameNotFoundException(packageName);
-			return new PackageInfo { PackageName = package.Name, VersionCode = package.VersionCode };
-		}
-
-		public class NameNotFoundException : Java.Lang.Exception
-		{
-			public NameNotFoundException(string name) : base(name) { }
+			AppPackage package = phone.GetPackage(packageName);
+			return new PackageInfo { VersionCode = package.VersionCode };
 		}
 	}
 }

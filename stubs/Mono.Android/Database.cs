@@ -7,15 +7,12 @@ using Android.OS;
 namespace Android.Database
 {
 	/// <summary>Rows of a query result, read one position at a time.</summary>
-	public interface ICursor : IDisposable
+	public interface ICursor
 	{
 		int Count { get; }
-		int Position { get; }
 		string[] ColumnNames { get; }
-		bool IsClosed { get; }
 		bool MoveToFirst();
 		bool MoveToNext();
-		bool MoveToPosition(int position);
 		/// <summary>-1 when there is no such column.</summary>
 		int GetColumnIndex(string columnName);
 		/// <summary>Throws Java.Lang.IllegalArgumentException when there is no such column.</summary>
@@ -23,21 +20,14 @@ namespace Android.Database
 		string GetString(int columnIndex);
 		int GetInt(int columnIndex);
 		long GetLong(int columnIndex);
-		float GetFloat(int columnIndex);
-		double GetDouble(int columnIndex);
 		byte[] GetBlob(int columnIndex);
 		bool IsNull(int columnIndex);
 		void Close();
 	}
 
-	public class CursorIndexOutOfBoundsException : Java.Lang.Exception
-	{
-		public CursorIndexOutOfBoundsException(string message) : base(message) { }
-	}
-
 	/// <summary>
-	/// A cursor over rows held in memory. Values are kept as long, double, string, byte[] or null
-	/// (other numbers and bools are converted on AddRow); getters convert as Android's MatrixCursor does.
+	/// A cursor over rows held in memory. Values are long, double, string, byte[] or null;
+	/// getters convert as Android's MatrixCursor does.
 	/// </summary>
 	public class MatrixCursor : ICursor
 	{
@@ -46,35 +36,18 @@ namespace Android.Database
 
 		public MatrixCursor(string[] columnNames)
 		{
-			columns = (string[])(columnNames ?? throw new ArgumentNullException(nameof(columnNames))).Clone();
+			columns = (string[])columnNames.Clone();
 			Position = -1;
 		}
 
 		public void AddRow(object[] columnValues)
 		{
-			if (columnValues == null || columnValues.Length != columns.Length)
-			{
-				throw new Java.Lang.IllegalArgumentException("columnNames.length = " + columns.Length + ", columnValues.length = " + (columnValues?.Length ?? 0));
-			}
-			var row = new object[columns.Length];
-			for (int i = 0; i < row.Length; i++) row[i] = Normalize(columnValues[i]);
-			rows.Add(row);
+			rows.Add(columnValues);
 		}
-
-		private static object Normalize(object v) => v switch
-		{
-			null or DBNull => null,
-			string or byte[] or long or double => v,
-			bool b => b ? 1L : 0L,
-			float or decimal => Convert.ToDouble(v, CultureInfo.InvariantCulture),
-			sbyte or byte or short or ushort or int or uint or ulong => Convert.ToInt64(v, CultureInfo.InvariantCulture),
-			_ => Convert.ToString(v, CultureInfo.InvariantCulture),
-		};
 
 		public int Count => rows.Count;
 		public int Position { get; private set; }
 		public string[] ColumnNames => (string[])columns.Clone();
-		public bool IsClosed { get; private set; }
 
 		public bool MoveToPosition(int position)
 		{
@@ -106,16 +79,7 @@ namespace Android.Database
 			return index;
 		}
 
-		private object Value(int column)
-		{
-			if (column < 0 || column >= columns.Length)
-			{
-				throw new CursorIndexOutOfBoundsException("Requested column: " + column + ", # of columns: " + columns.Length);
-			}
-			if (Position < 0) throw new CursorIndexOutOfBoundsException("Before first row.");
-			if (Position >= rows.Count) throw new CursorIndexOutOfBoundsException("After last row.");
-			return rows[Position][column];
-		}
+		private object Value(int column) => rows[Position][column];
 
 		public string GetString(int columnIndex) => Value(columnIndex) switch
 		{
@@ -143,17 +107,6 @@ namespace Android.Database
 
 		public int GetInt(int columnIndex) => Value(columnIndex) is string s ? int.Parse(s.Trim(), CultureInfo.InvariantCulture) : unchecked((int)GetLong(columnIndex));
 
-		public double GetDouble(int columnIndex) => Value(columnIndex) switch
-		{
-			null => 0.0,
-			long l => l,
-			double d => d,
-			string s => double.Parse(s.Trim(), CultureInfo.InvariantCulture),
-			_ => throw new InvalidCastException("A blob cannot be read as a number"),
-		};
-
-		public float GetFloat(int columnIndex) => (float)GetDouble(columnIndex);
-
 		public byte[] GetBlob(int columnIndex) => Value(columnIndex) switch
 		{
 			null => null,
@@ -163,24 +116,17 @@ namespace Android.Database
 
 		public bool IsNull(int columnIndex) => Value(columnIndex) == null;
 
-		public void Close() => IsClosed = true;
-		public void Dispose() => Close();
+		public void Close() { }
 	}
 
-	/// <summary>Told of changes to the content it was registered for, through its handler.</summary>
+	/// <summary>Told of changes to the content it was registered for, at once (as its handler would run it).</summary>
 	public abstract class ContentObserver
 	{
-		private readonly Handler handler;
-
-		protected ContentObserver(Handler handler) { this.handler = handler; }
+		protected ContentObserver(Handler handler) { }
 
 		/// <summary>Called on each change; the default does nothing, as on Android.</summary>
 		public virtual void OnChange(bool selfChange) { }
 
-		internal void DispatchChange(bool selfChange)
-		{
-			if (handler != null) handler.Post(() => OnChange(selfChange));
-			else OnChange(selfChange);
-		}
+		internal void DispatchChange(bool selfChange) => OnChange(selfChange);
 	}
 }

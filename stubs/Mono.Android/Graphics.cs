@@ -6,33 +6,29 @@ using Android.OS;
 
 namespace Android.Graphics
 {
-	/// <summary>A bitmap of a size (its Config is not kept: nothing is rendered). Stand-in: it records what is drawn on it, and keeps the bytes it was decoded from.</summary>
+	/// <summary>A bitmap of a size (its Config is not kept: nothing is rendered). Stand-in: it records what is drawn on it.</summary>
 	public class Bitmap : IParcelable
 	{
-		public enum Config { Alpha8, Rgb565, Argb4444, Argb8888 }
+		public enum Config { Argb8888 = 3 }
 
-		private Bitmap(int width, int height, byte[] bytes)
+		private Bitmap(int width, int height)
 		{
 			Width = width;
 			Height = height;
-			Bytes = bytes;
 		}
 
 		public static Bitmap CreateBitmap(int width, int height, Config config)
 		{
-			if (width <= 0 || height <= 0) throw new Java.Lang.IllegalArgumentException("width and height must be > 0");
-			return new Bitmap(width, height, null);
+			return new Bitmap(width, height);
 		}
 
-		internal static Bitmap Decoded(int width, int height, byte[] bytes) => new Bitmap(width, height, bytes);
+		internal static Bitmap Decoded(int width, int height) => new Bitmap(width, height);
 
 		public int Width { get; }
 		public int Height { get; }
-		public int Density { get; set; } = (int)Android.Util.DisplayMetricsDensity.Medium;
+		public int Density { get; set; }
 		/// <summary>Stand-in only: texts (string) and bitmaps (Bitmap) drawn on it, in order.</summary>
 		public IList<object> Drawn { get; } = new List<object>();
-		/// <summary>Stand-in only: the bytes it was decoded from; null for a created bitmap.</summary>
-		public byte[] Bytes { get; }
 	}
 
 	public static class BitmapFactory
@@ -53,7 +49,7 @@ namespace Android.Graphics
 			}
 			if (bytes[12] != 'I' || bytes[13] != 'H' || bytes[14] != 'D' || bytes[15] != 'R') return null;
 			int width = BigEndian(bytes, 16), height = BigEndian(bytes, 20);
-			return width > 0 && height > 0 ? Bitmap.Decoded(width, height, bytes) : null;
+			return width > 0 && height > 0 ? Bitmap.Decoded(width, height) : null;
 		}
 
 		private static int BigEndian(byte[] b, int i) => (b[i] << 24) | (b[i + 1] << 16) | (b[i + 2] << 8) | b[i + 3];
@@ -64,18 +60,18 @@ namespace Android.Graphics
 	{
 		private readonly Bitmap bitmap;
 
-		public Canvas(Bitmap bitmap) { this.bitmap = bitmap ?? throw new ArgumentNullException(nameof(bitmap)); }
+		public Canvas(Bitmap bitmap) { this.bitmap = bitmap; }
 
 		/// <summary>Draws the characters from start up to end.</summary>
 		public void DrawText(string text, int start, int end, float x, float y, Paint paint) => bitmap.Drawn.Add(text.Substring(start, end - start));
 		public void DrawText(string text, float x, float y, Paint paint) => bitmap.Drawn.Add(text);
-		public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) => this.bitmap.Drawn.Add(bitmap ?? throw new ArgumentNullException(nameof(bitmap)));
+		public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) => this.bitmap.Drawn.Add(bitmap);
 	}
 
 	/// <summary>How to draw. Text is measured with a fixed width per character: half the text size.</summary>
 	public class Paint
 	{
-		public enum Align { Left, Center, Right }
+		public enum Align { Left, Center }
 
 		private Shader shader;
 
@@ -90,7 +86,7 @@ namespace Android.Graphics
 
 		public float TextSize { get; set; } = 12f;
 		public Color Color { get; set; } = Color.Black;
-		public Align TextAlign { get; set; } = Align.Left;
+		public Align TextAlign { get; } = Align.Left;
 		public Shader Shader => shader;
 
 		private float CharWidth => TextSize / 2;
@@ -115,29 +111,17 @@ namespace Android.Graphics
 
 	public class Shader
 	{
-		public enum TileMode { Clamp, Repeat, Mirror }
+		public enum TileMode { Clamp }
 	}
 
-	/// <summary>A colour gradient along a line; kept, not rendered.</summary>
+	/// <summary>A colour gradient along a line; not rendered.</summary>
 	public class LinearGradient : Shader
 	{
-		public LinearGradient(float x0, float y0, float x1, float y1, Color color0, Color color1, TileMode tile)
-		{
-			X0 = x0; Y0 = y0; X1 = x1; Y1 = y1;
-			Color0 = color0; Color1 = color1; Tile = tile;
-		}
-
-		public float X0 { get; }
-		public float Y0 { get; }
-		public float X1 { get; }
-		public float Y1 { get; }
-		public Color Color0 { get; }
-		public Color Color1 { get; }
-		public TileMode Tile { get; }
+		public LinearGradient(float x0, float y0, float x1, float y1, Color color0, Color color1, TileMode tile) { }
 	}
 
 	/// <summary>An ARGB colour.</summary>
-	public struct Color : IEquatable<Color>
+	public struct Color
 	{
 		private readonly int argb;
 
@@ -146,22 +130,8 @@ namespace Android.Graphics
 
 		public static Color White => new Color(unchecked((int)0xffffffff));
 		public static Color Black => new Color(unchecked((int)0xff000000));
-		public static Color Transparent => new Color(0);
 
-		public byte A => (byte)(argb >> 24);
-		public byte R => (byte)(argb >> 16);
-		public byte G => (byte)(argb >> 8);
-		public byte B => (byte)argb;
-
-		public int ToArgb() => argb;
 		public static implicit operator int(Color c) => c.argb;
-
-		public bool Equals(Color other) => other.argb == argb;
-		public override bool Equals(object obj) => obj is Color c && Equals(c);
-		public override int GetHashCode() => argb;
-		public static bool operator ==(Color a, Color b) => a.argb == b.argb;
-		public static bool operator !=(Color a, Color b) => a.argb != b.argb;
-		public override string ToString() => "Color [A=" + A + ", R=" + R + ", G=" + G + ", B=" + B + "]";
 	}
 
 	public class Rect
@@ -171,13 +141,10 @@ namespace Android.Graphics
 			Left = left; Top = top; Right = right; Bottom = bottom;
 		}
 
-		public int Left { get; set; }
-		public int Top { get; set; }
-		public int Right { get; set; }
-		public int Bottom { get; set; }
-
-		public int Width() => Right - Left;
-		public int Height() => Bottom - Top;
+		public int Left { get; }
+		public int Top { get; }
+		public int Right { get; }
+		public int Bottom { get; }
 
 		/// <summary>As Android: left &lt;= x &lt; right and top &lt;= y &lt; bottom (an empty rect contains nothing).</summary>
 		public bool Contains(int x, int y) => Left < Right && Top < Bottom && x >= Left && x < Right && y >= Top && y < Bottom;

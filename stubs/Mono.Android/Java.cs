@@ -14,12 +14,6 @@ namespace Java.Lang
 
 		public static implicit operator Object(bool value) => new Object(value);
 		public static implicit operator Object(int value) => new Object(value);
-		public static implicit operator Object(long value) => new Object(value);
-		public static implicit operator Object(string value) => value == null ? null : new Object(value);
-		public static explicit operator bool(Object o) => Convert.ToBoolean(o.Value, CultureInfo.InvariantCulture);
-		public static explicit operator int(Object o) => Convert.ToInt32(o.Value, CultureInfo.InvariantCulture);
-		public static explicit operator long(Object o) => Convert.ToInt64(o.Value, CultureInfo.InvariantCulture);
-		public static explicit operator string(Object o) => o == null ? null : o.ToString();
 
 		/// <summary>Wraps any value: a Java.Lang.Object stays itself.</summary>
 		internal static Object From(object value) => value == null ? null : value as Object ?? new Object(value);
@@ -32,41 +26,23 @@ namespace Java.Lang
 			if (o.Value is T v) return v;
 			return (T)Convert.ChangeType(o.Value, typeof(T), CultureInfo.InvariantCulture);
 		}
-
-		public override string ToString()
-		{
-			if (Value == null) return base.ToString();
-			if (Value is bool b) return b ? "true" : "false";
-			return Convert.ToString(Value, CultureInfo.InvariantCulture);
-		}
-		public override bool Equals(object obj) => Value == null ? ReferenceEquals(this, obj) : obj is Object o && Equals(Value, o.Value);
-		public override int GetHashCode() => Value == null ? base.GetHashCode() : Value.GetHashCode();
 	}
 
 	public class Throwable : System.Exception
 	{
-		public Throwable() { }
 		public Throwable(string message) : base(message) { }
 		public Throwable(string message, System.Exception cause) : base(message, cause) { }
 	}
 
 	public class Exception : Throwable
 	{
-		public Exception() { }
 		public Exception(string message) : base(message) { }
 		public Exception(string message, System.Exception cause) : base(message, cause) { }
 	}
 
 	public class IllegalArgumentException : Exception
 	{
-		public IllegalArgumentException() { }
 		public IllegalArgumentException(string message) : base(message) { }
-	}
-
-	public class IllegalStateException : Exception
-	{
-		public IllegalStateException() { }
-		public IllegalStateException(string message) : base(message) { }
 	}
 
 	public static class JavaSystem
@@ -83,14 +59,12 @@ namespace Java.IO
 
 	public class IOException : Java.Lang.Exception
 	{
-		public IOException() { }
 		public IOException(string message) : base(message) { }
 		public IOException(string message, System.Exception cause) : base(message, cause) { }
 	}
 
 	public class FileNotFoundException : IOException
 	{
-		public FileNotFoundException() { }
 		public FileNotFoundException(string message) : base(message) { }
 	}
 }
@@ -122,16 +96,11 @@ namespace Java.Util
 		public int Hours => Local.Hour;
 		public int Minutes => Local.Minute;
 		public int Seconds => Local.Second;
-
-		public override bool Equals(object obj) => obj is DateFields d && d.Time == Time;
-		public override int GetHashCode() => Time.GetHashCode();
-		public override string ToString() => Local.ToString("ddd MMM dd HH:mm:ss yyyy", CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>An instant in milliseconds since the epoch, read in local time, as java.util.Date.</summary>
 	public class Date : DateFields, Java.IO.ISerializable
 	{
-		public Date() : this(Java.Lang.JavaSystem.CurrentTimeMillis()) { }
 		public Date(long date) { Time = date; }
 		/// <summary>Local time; out-of-range fields roll over (month 12 is January of the next year), as in Java.</summary>
 		public Date(int year, int month, int date, int hrs, int min, int sec)
@@ -143,13 +112,12 @@ namespace Java.Util
 
 	public enum CalendarField
 	{
-		Era = 0, Year = 1, Month = 2, WeekOfYear = 3, WeekOfMonth = 4, Date = 5, DayOfMonth = 5, DayOfYear = 6,
-		DayOfWeek = 7, DayOfWeekInMonth = 8, AmPm = 9, Hour = 10, HourOfDay = 11, Minute = 12, Second = 13, Millisecond = 14,
+		Minute = 12, Second = 13,
 	}
 
 	public abstract class Calendar : Java.Lang.Object
 	{
-		public abstract long TimeInMillis { get; set; }
+		public abstract long TimeInMillis { get; }
 		public abstract void Add(CalendarField field, int amount);
 		public abstract void Set(CalendarField field, int value);
 	}
@@ -159,27 +127,19 @@ namespace Java.Util
 	{
 		private DateTime local;
 
-		public GregorianCalendar() { TimeInMillis = Java.Lang.JavaSystem.CurrentTimeMillis(); }
+		public GregorianCalendar() { local = LocalTime.FromMillis(Java.Lang.JavaSystem.CurrentTimeMillis()); }
 
 		public override long TimeInMillis
 		{
 			get => LocalTime.ToMillis(local);
-			set => local = LocalTime.FromMillis(value);
 		}
 
 		public override void Add(CalendarField field, int amount)
 		{
 			switch (field)
 			{
-				case CalendarField.Year: local = local.AddYears(amount); break;
-				case CalendarField.Month: local = local.AddMonths(amount); break;
-				case CalendarField.WeekOfYear: case CalendarField.WeekOfMonth: local = local.AddDays(7.0 * amount); break;
-				case CalendarField.Date: case CalendarField.DayOfYear: case CalendarField.DayOfWeek: local = local.AddDays(amount); break;
-				case CalendarField.Hour: case CalendarField.HourOfDay: local = local.AddHours(amount); break;
 				case CalendarField.Minute: local = local.AddMinutes(amount); break;
 				case CalendarField.Second: local = local.AddSeconds(amount); break;
-				case CalendarField.Millisecond: local = local.AddMilliseconds(amount); break;
-				default: throw new Java.Lang.IllegalArgumentException("Calendar field not supported: " + field);
 			}
 		}
 
@@ -188,15 +148,7 @@ namespace Java.Util
 			int current;
 			switch (field)
 			{
-				case CalendarField.Year: current = local.Year; break;
-				case CalendarField.Month: current = local.Month - 1; break;
-				case CalendarField.Date: current = local.Day; break;
-				case CalendarField.DayOfYear: current = local.DayOfYear; break;
-				case CalendarField.Hour: current = local.Hour % 12; break;
-				case CalendarField.HourOfDay: current = local.Hour; break;
-				case CalendarField.Minute: current = local.Minute; break;
 				case CalendarField.Second: current = local.Second; break;
-				case CalendarField.Millisecond: current = local.Millisecond; break;
 				default: throw new Java.Lang.IllegalArgumentException("Calendar field not supported: " + field);
 			}
 			Add(field, value - current);

@@ -72,7 +72,6 @@ namespace Android.Net
 
 		public static Uri Parse(string uriString)
 		{
-			if (uriString == null) throw new ArgumentNullException(nameof(uriString));
 			return new Uri(uriString);
 		}
 
@@ -116,7 +115,6 @@ namespace Android.Net
 
 		public override string ToString() => text;
 		public override bool Equals(object obj) => obj is Uri other && other.text == text;
-		public override int GetHashCode() => text.GetHashCode();
 
 		/// <summary>Percent-encodes everything but letters, digits, "_-!.~'()*" and the allowed characters, as Uri.encode does.</summary>
 		internal static string Encode(string s, string allow = null)
@@ -177,7 +175,7 @@ namespace Android.Net
 	/// <summary>A name in the Linux abstract socket namespace.</summary>
 	public class LocalSocketAddress
 	{
-		public LocalSocketAddress(string name) { Name = name ?? throw new ArgumentNullException(nameof(name)); }
+		public LocalSocketAddress(string name) { Name = name; }
 		public string Name { get; }
 		internal UnixDomainSocketEndPoint EndPoint => new UnixDomainSocketEndPoint("\0" + Name);
 	}
@@ -201,10 +199,7 @@ namespace Android.Net
 				socket.Dispose();
 				throw new Java.IO.IOException(e.Message, e);
 			}
-			LocalSocketAddress = address;
 		}
-
-		public LocalSocketAddress LocalSocketAddress { get; }
 
 		/// <summary>Blocks until a client connects; throws Java.IO.IOException once the socket is closed.</summary>
 		public LocalSocket Accept()
@@ -233,8 +228,6 @@ namespace Android.Net
 		public LocalSocket() : this(new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified)) { }
 		internal LocalSocket(Socket socket) { this.socket = socket; }
 
-		public bool IsConnected => socket.Connected;
-
 		public void Connect(LocalSocketAddress endpoint)
 		{
 			try
@@ -259,7 +252,6 @@ namespace Android.Net
 
 		private Stream OpenStream(FileAccess access)
 		{
-			if (!socket.Connected) throw new Java.IO.IOException("socket not connected");
 			return new NetworkStream(socket, access, ownsSocket: false);
 		}
 

@@ -1,5 +1,4 @@
 // Part of the stand-in for the Android platform (Mono.Android): Android.OS — AsyncTask, Handler, Bundle, IParcelable.
-using System;
 using System.Linq;
 
 namespace Android.OS
@@ -7,18 +6,13 @@ namespace Android.OS
 	/// <summary>A task that runs at once: Execute calls DoInBackground, then OnPostExecute with its result.</summary>
 	public abstract class AsyncTask
 	{
-		private bool executed;
-
 		protected abstract Java.Lang.Object DoInBackground(params Java.Lang.Object[] @params);
 
 		/// <summary>Gets the result of DoInBackground; the default does nothing.</summary>
 		protected virtual void OnPostExecute(Java.Lang.Object result) { }
 
-		/// <summary>A task runs once; a second Execute throws Java.Lang.IllegalStateException, as on Android.</summary>
 		public AsyncTask Execute(params Java.Lang.Object[] @params)
 		{
-			if (executed) throw new Java.Lang.IllegalStateException("Cannot execute task: the task has already been executed (a task can be executed only once)");
-			executed = true;
 			Java.Lang.Object result = DoInBackground(@params ?? new Java.Lang.Object[0]);
 			OnPostExecute(result);
 			return this;
@@ -54,16 +48,8 @@ namespace Android.OS
 		}
 	}
 
-	/// <summary>Runs what it is given at once, on the calling thread.</summary>
-	public class Handler
-	{
-		public bool Post(Action action)
-		{
-			if (action == null) throw new ArgumentNullException(nameof(action));
-			action();
-			return true;
-		}
-	}
+	/// <summary>The stand-in runs everything at once, on the calling thread.</summary>
+	public class Handler { }
 
 	/// <summary>Saved state handed to OnCreate; the stand-in never has any (OnCreate gets null).</summary>
 	public sealed class Bundle { }

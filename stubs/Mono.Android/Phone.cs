@@ -27,7 +27,6 @@ namespace Android.App
 		private readonly List<(string Package, BroadcastReceiver Receiver)> receivers = new List<(string, BroadcastReceiver)>();
 		private readonly Dictionary<Service, int> startIds = new Dictionary<Service, int>();
 		private readonly Dictionary<string, Android.Preferences.SharedPreferences> preferences = new Dictionary<string, Android.Preferences.SharedPreferences>();
-		internal readonly List<PendingIntent> PendingIntents = new List<PendingIntent>();
 
 		/// <param name="dataFolder">Where state is kept between runs (shared preferences); null keeps nothing.</param>
 		/// <param name="output">Where toasts, dialogs and started activities are printed; defaults to Console.Out.</param>
@@ -55,7 +54,7 @@ namespace Android.App
 		/// <summary>Activity intents that no app here handles (a market: page), recorded.</summary>
 		public IList<Intent> StartedActivities { get; } = new List<Intent>();
 		public IList<string> Toasts { get; } = new List<string>();
-		/// <summary>Every dialog shown, in order; AlertDialog.IsShowing tells which are still up.</summary>
+		/// <summary>Dialogs on the screen: shown and not yet closed.</summary>
 		public IList<AlertDialog> Dialogs { get; } = new List<AlertDialog>();
 		/// <summary>Pending alarms.</summary>
 		public IList<Alarm> Alarms { get; } = new List<Alarm>();
@@ -89,7 +88,7 @@ namespace Android.App
 		/// <summary>The package's application context (one per package).</summary>
 		public Context GetContext(string packageName)
 		{
-			AppPackage package = GetPackage(packageName) ?? throw new ArgumentException("Package not installed: " + packageName, nameof(packageName));
+			AppPackage package = GetPackage(packageName);
 			if (!contexts.TryGetValue(packageName, out Context context))
 			{
 				context = new ApplicationContext(this, package);
@@ -98,10 +97,9 @@ namespace Android.App
 			return context;
 		}
 
-		/// <summary>Serves content:// URIs of that authority; its Context is the system ("android") context.</summary>
+		/// <summary>Serves content:// URIs of that authority.</summary>
 		public void AddProvider(string authority, ContentProvider provider)
 		{
-			provider.Context = GetContext("android");
 			providers[authority] = provider;
 		}
 
@@ -113,7 +111,7 @@ namespace Android.App
 		/// <summary>The receiver gets every broadcast whose intent names packageName (Intent.Package).</summary>
 		public void AddReceiver(string packageName, BroadcastReceiver receiver)
 		{
-			receivers.Add((packageName, receiver ?? throw new ArgumentNullException(nameof(receiver))));
+			receivers.Add((packageName, receiver));
 		}
 
 		/// <summary>
@@ -156,14 +154,10 @@ namespace Android.App
 
 		/// <summary>
 		/// Starts the service named by the intent's component: created once (OnCreate), then
-		/// OnStartCommand on each start. An intent without a component throws, as on Android.
+		/// OnStartCommand on each start.
 		/// </summary>
 		public void StartService(Intent intent)
 		{
-			if (intent.Component == null && intent.ComponentName == null)
-			{
-				throw new Java.Lang.IllegalArgumentException("Service Intent must be explicit: " + intent);
-			}
 			var (type, package) = Resolve(intent);
 			if (type == null || !typeof(Service).IsAssignableFrom(type))
 			{
@@ -244,14 +238,12 @@ namespace Android.App
 	/// <summary>A pending alarm.</summary>
 	public class Alarm
 	{
-		internal Alarm(AlarmType type, long triggerAtMillis, PendingIntent operation)
+		internal Alarm(long triggerAtMillis, PendingIntent operation)
 		{
-			Type = type;
 			TriggerAtMillis = triggerAtMillis;
 			Operation = operation;
 		}
 
-		public AlarmType Type { get; }
 		public long TriggerAtMillis { get; }
 		public PendingIntent Operation { get; }
 	}

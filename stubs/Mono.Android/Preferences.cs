@@ -15,17 +15,16 @@ namespace Android.Preferences
 	{
 		private readonly List<Preference> preferences = new List<Preference>();
 
-		/// <summary>Reads every element with android:key; key and android:title may be "@string/Name".</summary>
+		/// <summary>Reads every element with android:key; the key may be "@string/Name".</summary>
 		public void AddPreferencesFromResource(int preferencesResId)
 		{
-			string path = Package.GetResourcePath(preferencesResId)
-				?? throw new Android.Content.Res.Resources.NotFoundException("XML resource ID #0x" + preferencesResId.ToString("x") + " in " + PackageName);
+			string path = Package.GetResourcePath(preferencesResId);
 			XNamespace android = "http://schemas.android.com/apk/res/android";
 			foreach (XElement e in XDocument.Load(path).Descendants())
 			{
 				string key = (string)e.Attribute(android + "key");
 				if (key == null) continue;
-				preferences.Add(new Preference(Package.ResolveReference(key), Package.ResolveReference((string)e.Attribute(android + "title"))));
+				preferences.Add(new Preference(Package.ResolveReference(key)));
 			}
 		}
 
@@ -36,36 +35,22 @@ namespace Android.Preferences
 	/// <summary>One entry of the settings screen. Stand-in: PerformClick clicks it.</summary>
 	public class Preference
 	{
-		internal Preference(string key, string title)
+		internal Preference(string key)
 		{
 			Key = key;
-			Title = title;
 		}
 
 		public string Key { get; }
-		public string Title { get; }
 
 		public event EventHandler<PreferenceClickEventArgs> PreferenceClick;
 
-		/// <summary>Stand-in only: clicks the preference; true when a handler said it handled the click.</summary>
-		public bool PerformClick()
+		/// <summary>Stand-in only: clicks the preference.</summary>
+		public void PerformClick()
 		{
-			var args = new PreferenceClickEventArgs(false, this);
-			PreferenceClick?.Invoke(this, args);
-			return args.Handled;
+			PreferenceClick?.Invoke(this, new PreferenceClickEventArgs());
 		}
 
-		public class PreferenceClickEventArgs : EventArgs
-		{
-			public PreferenceClickEventArgs(bool handled, Preference preference)
-			{
-				Handled = handled;
-				Preference = preference;
-			}
-
-			public bool Handled { get; set; }
-			public Preference Preference { get; }
-		}
+		public class PreferenceClickEventArgs : EventArgs { }
 	}
 
 	public static class PreferenceManager
@@ -91,25 +76,11 @@ namespace Android.Preferences
 			{
 				string name = (string)e.Attribute("name");
 				string value = (string)e.Attribute("value");
-				switch (e.Name.LocalName)
-				{
-					case "string": values[name] = e.Value; break;
-					case "int": values[name] = int.Parse(value, CultureInfo.InvariantCulture); break;
-					case "boolean": values[name] = bool.Parse(value); break;
-				}
+				if (e.Name.LocalName == "int") values[name] = int.Parse(value, CultureInfo.InvariantCulture);
 			}
 		}
 
-		public int GetInt(string key, int defValue) => Get(key, defValue);
-		public string GetString(string key, string defValue) => Get(key, defValue);
-		public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
-
-		/// <summary>A value of another type throws InvalidCastException, as Android throws ClassCastException.</summary>
-		private T Get<T>(string key, T defValue)
-		{
-			if (!values.TryGetValue(key, out object v)) return defValue;
-			return v is T t ? t : throw new InvalidCastException(v.GetType().Name + " cannot be cast to " + typeof(T).Name + " (key " + key + ")");
-		}
+		public int GetInt(string key, int defValue) => values.TryGetValue(key, out object v) ? (int)v : defValue;
 
 		public ISharedPreferencesEditor Edit() => new Editor(this);
 
@@ -118,12 +89,8 @@ namespace Android.Preferences
 			foreach (var c in changes) values[c.Key] = c.Value;
 			if (file == null) return;
 			Directory.CreateDirectory(Path.GetDirectoryName(file));
-			var map = new XElement("map", values.Select(v => v.Value switch
-			{
-				string s => new XElement("string", new XAttribute("name", v.Key), s),
-				int i => new XElement("int", new XAttribute("name", v.Key), new XAttribute("value", i.ToString(CultureInfo.InvariantCulture))),
-				_ => new XElement("boolean", new XAttribute("name", v.Key), new XAttribute("value", (bool)v.Value ? "true" : "false")),
-			}));
+			var map = new XElement("map", values.Select(v =>
+				new XElement("int", new XAttribute("name", v.Key), new XAttribute("value", ((int)v.Value).ToString(CultureInfo.InvariantCulture)))));
 			new XDocument(new XDeclaration("1.0", "utf-8", "yes"), map).Save(file);
 		}
 
@@ -135,8 +102,6 @@ namespace Android.Preferences
 			public Editor(SharedPreferences owner) { this.owner = owner; }
 
 			public ISharedPreferencesEditor PutInt(string key, int value) { changes[key] = value; return this; }
-			public ISharedPreferencesEditor PutString(string key, string value) { changes[key] = value; return this; }
-			public ISharedPreferencesEditor PutBoolean(string key, bool value) { changes[key] = value; return this; }
 
 			public bool Commit()
 			{

@@ -17,9 +17,7 @@ namespace Android.Text.Format
 	[Flags]
 	public enum FormatStyleFlags
 	{
-		ShowTime = 0x1, ShowWeekday = 0x2, ShowYear = 0x4, NoYear = 0x8, ShowDate = 0x10, NoMonthDay = 0x20,
-		AbbrevTime = 0x4000, AbbrevWeekday = 0x8000, AbbrevMonth = 0x10000, NumericDate = 0x20000,
-		AbbrevRelative = 0x40000, AbbrevAll = 0x80000,
+		AbbrevAll = 0x80000,
 	}
 
 	public static class DateUtils
@@ -43,7 +41,7 @@ namespace Android.Text.Format
 		/// </summary>
 		public static string GetRelativeTimeSpanString(long time, long now, long minResolution, FormatStyleFlags flags)
 		{
-			bool abbrev = (flags & (FormatStyleFlags.AbbrevRelative | FormatStyleFlags.AbbrevAll)) != 0;
+			bool abbrev = (flags & FormatStyleFlags.AbbrevAll) != 0;
 			bool past = now >= time;
 			long duration = Math.Abs(now - time);
 			if (duration < MinuteInMillis && minResolution < MinuteInMillis)
@@ -66,9 +64,8 @@ namespace Android.Text.Format
 				return past ? days + " days ago" : "In " + days + " days";
 			}
 			DateTime date = Java.Util.LocalTime.FromMillis(time);
-			bool showYear = (flags & FormatStyleFlags.ShowYear) != 0
-				|| ((flags & FormatStyleFlags.NoYear) == 0 && date.Year != Java.Util.LocalTime.FromMillis(now).Year);
-			string month = (flags & (FormatStyleFlags.AbbrevMonth | FormatStyleFlags.AbbrevAll)) != 0 ? "MMM" : "MMMM";
+			bool showYear = date.Year != Java.Util.LocalTime.FromMillis(now).Year;
+			string month = abbrev ? "MMM" : "MMMM";
 			return date.ToString(month + " d" + (showYear ? ", yyyy" : ""), CultureInfo.InvariantCulture);
 		}
 

@@ -3,7 +3,7 @@ using System;
 
 namespace Android.Util
 {
-	public enum LogPriority { Verbose = 2, Debug = 3, Info = 4, Warn = 5, Error = 6, Assert = 7 }
+	public enum LogPriority { Debug = 3 }
 
 	/// <summary>Writes "V/tag: message" lines (V, D, I, W, E) to standard error.</summary>
 	public static class Log
@@ -26,7 +26,7 @@ namespace Android.Util
 		public static bool IsLoggable(string tag, LogPriority level) => true;
 	}
 
-	public enum DisplayMetricsDensity { Low = 120, Medium = 160, Tv = 213, High = 240, Xhigh = 320, Xxhigh = 480, Xxxhigh = 640, Default = 160 }
+	public enum DisplayMetricsDensity { Medium = 160 }
 
 	/// <summary>Attributes a view is inflated with; the stand-in inflates no layouts, so views get null.</summary>
 	public interface IAttributeSet { }

@@ -1,28 +1,19 @@
 // Part of the stand-in for the Android platform (Mono.Android): Android.Views — views that draw onto a canvas; layout is kept, not computed.
-using System;
 using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics;
 
 namespace Android.Views
 {
-	public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
-
-	[Flags]
-	public enum GravityFlags
-	{
-		NoGravity = 0, CenterHorizontal = 1, Left = 3, Right = 5, CenterVertical = 16, Center = 17,
-		Top = 48, Bottom = 80, FillVertical = 112, Fill = 119,
-	}
+	public enum ViewStates { Visible = 0, Gone = 8 }
 
 	/// <summary>A view. Draw does nothing when it is not Visible; otherwise it calls OnDraw, then DispatchDraw for children.</summary>
 	public class View
 	{
-		public View(Context context) { Context = context; }
+		public View(Context context) { }
 
-		public Context Context { get; }
-		/// <summary>-1 (View.NO_ID) until set.</summary>
-		public int Id { get; set; } = -1;
+		/// <summary>-1 (View.NO_ID).</summary>
+		public int Id { get; } = -1;
 		public ViewStates Visibility { get; set; } = ViewStates.Visible;
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
@@ -46,10 +37,7 @@ namespace Android.Views
 
 		public ViewGroup(Context context) : base(context) { }
 
-		public int ChildCount => children.Count;
-		public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
-
-		public void AddView(View child) => children.Add(child ?? throw new ArgumentNullException(nameof(child)));
+		public void AddView(View child) => children.Add(child);
 		public void AddView(View child, LayoutParams @params)
 		{
 			child.LayoutParameters = @params;
@@ -66,18 +54,9 @@ namespace Android.Views
 
 		public class LayoutParams
 		{
-			public const int FillParent = -1;
-			public const int MatchParent = -1;
 			public const int WrapContent = -2;
 
-			public LayoutParams(int width, int height)
-			{
-				Width = width;
-				Height = height;
-			}
-
-			public int Width { get; set; }
-			public int Height { get; set; }
+			public LayoutParams(int width, int height) { }
 		}
 
 		public class MarginLayoutParams : LayoutParams
@@ -85,8 +64,6 @@ namespace Android.Views
 			public MarginLayoutParams(int width, int height) : base(width, height) { }
 
 			public int LeftMargin { get; set; }
-			public int TopMargin { get; set; }
-			public int RightMargin { get; set; }
 			public int BottomMargin { get; set; }
 		}
 	}

@@ -1,5 +1,4 @@
 // Part of the stand-in for the Android platform (Mono.Android): Android.Widget — layouts, image and text views, toasts.
-using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics;
 using Android.Text;
@@ -8,50 +7,40 @@ using Android.Views;
 
 namespace Android.Widget
 {
-	public enum Orientation { Horizontal = 0, Vertical = 1 }
-
 	public class LinearLayout : ViewGroup
 	{
 		public LinearLayout(Context context) : base(context) { }
-		public Orientation Orientation { get; set; } = Orientation.Horizontal;
 	}
 
 	public enum LayoutRules
 	{
-		LeftOf = 0, RightOf = 1, Above = 2, Below = 3, AlignBaseline = 4, AlignLeft = 5, AlignTop = 6, AlignRight = 7,
-		AlignBottom = 8, AlignParentLeft = 9, AlignParentTop = 10, AlignParentRight = 11, AlignParentBottom = 12,
-		CenterInParent = 13, CenterHorizontal = 14, CenterVertical = 15,
+		AlignLeft = 5, AlignBottom = 8, AlignParentLeft = 9, AlignParentBottom = 12,
 	}
 
 	public class RelativeLayout : ViewGroup
 	{
 		public RelativeLayout(Context context) : base(context) { }
 
-		/// <summary>Layout params with rules: each rule and its anchor id are kept.</summary>
+		/// <summary>Layout params with rules; the rules are not kept.</summary>
 		public new class LayoutParams : MarginLayoutParams
 		{
 			public LayoutParams(int w, int h) : base(w, h) { }
 
-			/// <summary>Stand-in only: the rules added, with their anchors.</summary>
-			public IDictionary<LayoutRules, int> Rules { get; } = new Dictionary<LayoutRules, int>();
-
-			public void AddRule(LayoutRules verb, int anchor) => Rules[verb] = anchor;
+			public void AddRule(LayoutRules verb, int anchor) { }
 		}
 	}
 
 	/// <summary>Shows a bitmap: Draw draws it, if set.</summary>
 	public class ImageView : View
 	{
-		public enum ScaleType { Matrix, FitXy, FitStart, FitCenter, FitEnd, Center, CenterCrop, CenterInside }
+		public enum ScaleType { FitXy = 1, FitEnd = 4 }
 
 		private Bitmap bitmap;
-		private ScaleType scaleType = ScaleType.FitCenter;
 
 		public ImageView(Context context) : base(context) { }
 
 		public void SetImageBitmap(Bitmap bm) => bitmap = bm;
-		public void SetScaleType(ScaleType scaleType) => this.scaleType = scaleType;
-		public ScaleType GetScaleType() => scaleType;
+		public void SetScaleType(ScaleType scaleType) { }
 
 		protected override void OnDraw(Canvas canvas)
 		{
@@ -62,12 +51,10 @@ namespace Android.Widget
 	/// <summary>Shows a text: Draw draws it, when not empty, with a TextPaint of its size and colour.</summary>
 	public class TextView : View
 	{
-		public TextView(Context context) : base(context) { }
 		public TextView(Context context, IAttributeSet attrs) : base(context) { }
 
 		public string Text { get; set; }
 		public float TextSize { get; set; } = 14f;
-		public GravityFlags Gravity { get; set; } = GravityFlags.Top | GravityFlags.Left;
 		public int CurrentTextColor { get; private set; } = Color.Black;
 
 		public void SetTextColor(Color color) => CurrentTextColor = color;
@@ -80,25 +67,22 @@ namespace Android.Widget
 		}
 	}
 
-	public enum ToastLength { Short = 0, Long = 1 }
+	public enum ToastLength { Short = 0 }
 
 	/// <summary>A short message: Show records it in Phone.Toasts and prints "Toast: text".</summary>
 	public class Toast
 	{
 		private readonly Context context;
 
-		private Toast(Context context, string text, ToastLength duration)
+		private Toast(Context context, string text)
 		{
 			this.context = context;
 			Text = text;
-			Duration = duration;
 		}
 
 		public string Text { get; }
-		public ToastLength Duration { get; }
 
-		public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context, context.GetString(resId), duration);
-		public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context, text, duration);
+		public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context, context.GetString(resId));
 
 		public void Show()
 		{
