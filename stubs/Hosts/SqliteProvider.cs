@@ -172,15 +172,22 @@ namespace Hosts
 			}
 		}
 
+		/// <summary>Binds the values as parameters ?1, ?2, ... in the order of the returned keys.</summary>
+		static List<string> BindValues(SqliteCommand command, ContentValues values)
+		{
+			var keys = values == null ? new List<string>() : values.KeySet().ToList();
+			for (int i = 0; i < keys.Count; i++)
+				command.Parameters.AddWithValue("?" + (i + 1), Value(values.Get(keys[i])));
+			return keys;
+		}
+
 		/// <summary>Adds a row; returns <c>content://auth/table/key</c> of the new row.</summary>
 		public override Uri Insert(Uri uri, ContentValues values)
 		{
 			using (var connection = Open())
 			using (var command = connection.CreateCommand()) {
 				var target = Target(uri);
-				var keys = values == null ? new List<string>() : values.KeySet().ToList();
-				for (int i = 0; i < keys.Count; i++)
-					command.Parameters.AddWithValue("?" + (i + 1), Value(values.Get(keys[i])));
+				var keys = BindValues(command, values);
 				command.CommandText = "INSERT INTO " + Quote(target.Table)
 					+ (keys.Count == 0 ? " DEFAULT VALUES"
 						: " (" + string.Join(", ", keys.Select(Quote)) + ") VALUES (" + string.Join(", ", keys.Select((k, i) => "?" + (i + 1))) + ")")
@@ -196,9 +203,7 @@ namespace Hosts
 			using (var connection = Open())
 			using (var command = connection.CreateCommand()) {
 				var target = Target(uri);
-				var keys = values == null ? new List<string>() : values.KeySet().ToList();
-				for (int i = 0; i < keys.Count; i++)
-					command.Parameters.AddWithValue("?" + (i + 1), Value(values.Get(keys[i])));
+				var keys = BindValues(command, values);
 				command.CommandText = "UPDATE " + Quote(target.Table) + " SET "
 					+ string.Join(", ", keys.Select((k, i) => Quote(k) + " = ?" + (i + 1)))
 					+ Where(command, target, selection, selectionArgs, keys.Count + 1);
