@@ -105,8 +105,7 @@ namespace Tests
 
 			Assert.False(info.IsSupportedWidgetAvailable(phone.App, host));
 			Assert.False(info.IsSupportedSensorAvailable(phone.App, host));
-			// The control check never compares versions.
-			Assert.True(info.IsSupportedControlAvailable(phone.App, host));
+			Assert.False(info.IsSupportedControlAvailable(phone.App, host));
 		}
 
 		class RequiresApi2 : ExampleRegistrationInformation

@@ -73,7 +73,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AfterUnregisterRegisteringAgainGetsReadingsAgain()
+		public void RegisteringAgainAfterOrWithoutUnregisterGetsReadingsAgain()
 		{
 			using var phone = new TestPhone(typeof(ExampleService));
 			var sensor = Sensor(phone, "SensorAgain", 5, interrupt: false);
@@ -83,6 +83,8 @@ namespace Tests
 			var stop = phone.Host.Received.Last();
 			Assert.Equal((WatchHostReceiver.ActionUnregisterListener, 5), (stop.Action, stop.GetIntExtra("sensor_id", -1)));
 
+			Assert.Equal(2, Read(sensor, 2).Count);
+			// Without unregister, the earlier socket is closed and its name bound again.
 			Assert.Equal(2, Read(sensor, 2).Count);
 			sensor.UnregisterHandler();
 		}

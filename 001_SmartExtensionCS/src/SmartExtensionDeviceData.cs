@@ -51,7 +51,7 @@ namespace SmartExtensionCS {
 				WidgetTextTextSize = TextSizeSmall;
 				WidgetBadgeTextSize = 14;
 				TextColorGray = new Color(230, 230, 230, 255);
-				TextColorOrange = new Color(45, 131, 240, 255);
+				TextColorOrange = new Color(240, 131, 45, 255);
 				TextColorWhite = Color.White;
 			}
 

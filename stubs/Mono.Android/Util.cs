@@ -19,8 +19,8 @@ namespace Android.Util
 		public static int Info(string tag, string msg) => Write('I', tag, msg);
 		public static int Warn(string tag, string msg) => Write('W', tag, msg);
 		public static int Error(string tag, string msg) => Write('E', tag, msg);
-		/// <summary>Writes the throwable with its stack trace.</summary>
-		public static int Warn(string tag, Java.Lang.Throwable tr) => Write('W', tag, tr?.ToString());
+		/// <summary>Writes the message, then the throwable with its stack trace.</summary>
+		public static int Warn(string tag, string msg, Java.Lang.Throwable tr) => Write('W', tag, msg + "\n" + tr);
 
 		/// <summary>Every level of every tag is logged.</summary>
 		public static bool IsLoggable(string tag, LogPriority level) => true;

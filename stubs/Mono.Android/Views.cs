@@ -12,8 +12,8 @@ namespace Android.Views
 	{
 		public View(Context context) { }
 
-		/// <summary>-1 (View.NO_ID).</summary>
-		public int Id { get; } = -1;
+		/// <summary>-1 (View.NO_ID) until set.</summary>
+		public int Id { get; set; } = -1;
 		public ViewStates Visibility { get; set; } = ViewStates.Visible;
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 

@@ -72,8 +72,7 @@ namespace SmartExtensionCS.Utils
 
             if (LogEnabled)
             {
-                // The message is passed as the tag argument of Log.Warn here, not LOG_TAG.
-                global::Android.Util.Log.Warn(s, t);
+                global::Android.Util.Log.Warn(LOG_TAG, s, t);
             }
         }
     }

@@ -110,8 +110,7 @@ namespace SmartExtensionCS.Utils.Registration
         }
 
         /// <summary>
-        /// Unlike the widget and sensor checks, this one never compares the required control
-        /// version with the host's.
+        /// Like the widget and sensor checks, but over each device's displays.
         /// </summary>
         public virtual bool IsSupportedControlAvailable(Context context, HostApplicationInfo hostApplication)
         {
@@ -121,6 +120,11 @@ namespace SmartExtensionCS.Utils.Registration
             }
 
             if (hostApplication.ControlApiVersion == 0)
+            {
+                return false;
+            }
+
+            if (RequiredControlApiVersion > hostApplication.ControlApiVersion)
             {
                 return false;
             }

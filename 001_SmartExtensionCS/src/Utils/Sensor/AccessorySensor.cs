@@ -108,6 +108,11 @@ namespace SmartExtensionCS.Utils.Sensor
         {
             try
             {
+                // A socket from an earlier registration still holds the name, so it is closed first.
+                if (sock_ != null)
+                {
+                    CloseSocket();
+                }
                 sock_ = new LocalServerSocket(SocketName);
                 // A reader thread from an earlier registration is interrupted and replaced, so at
                 // most one thread is tracked.
@@ -215,9 +220,10 @@ namespace SmartExtensionCS.Utils.Sensor
                 {
                     AccessorySensorEventArgs data = DecodeSensorData(stream);
                     // Decoded data is dropped while no handler is registered.
-                    if (OnSensored != null)
+                    var handler = OnSensored;
+                    if (handler != null)
                     {
-                        OnSensored(this, data);
+                        handler(this, data);
                     }
                 }
             }

@@ -199,6 +199,7 @@ namespace SmartExtensionCS.Utils.Widget
             {
                 if (Dbg.DEBUG)
                     Dbg.Debug("Failed to query events" + ex.ToString());
+                nwe = null;
             }
 			finally
             {
@@ -224,6 +225,7 @@ namespace SmartExtensionCS.Utils.Widget
             {
                 if (cursor.MoveToFirst())
                 {
+                    cursor.Close();
                     cursor = NotificationUtil.QueryEventsFromEnabledSources(Context, EventProjection, null, null, EventColumns.PublishedTime + " desc limit 1");
 
                     if(cursor != null && !cursor.MoveToFirst())

@@ -41,7 +41,7 @@ namespace SmartExtensionCS.Utils.Widget
 		}
 		
 		/// <summary>
-		/// Any exception, such as a null Name, is swallowed, leaving a partly drawn image.
+		/// Any exception is logged and leaves a partly drawn image; a null Name leaves the name blank.
 		/// </summary>
 		protected override void Draw ()
 		{
@@ -58,11 +58,14 @@ namespace SmartExtensionCS.Utils.Widget
 
 			textTitle.Text = WidgetEvent.Title;
 			textTime.Text = ExtensionUtils.GetFormattedTime(WidgetEvent.Time);
-			textName.Text = WidgetEvent.Name.ToString();
+			textName.Text = WidgetEvent.Name;
             }
             catch (Exception e)
             {
-               
+                if (Dbg.DEBUG)
+                {
+                    Dbg.Error(e.ToString());
+                }
             }
 		}
 		
@@ -85,8 +88,7 @@ namespace SmartExtensionCS.Utils.Widget
 
 			textBg = new ImageView(Context);
 			RelativeLayout.LayoutParams rlp = new RelativeLayout.LayoutParams(sd.WidgetTextBackgroundWidth, sd.WidgetTextBackgroundHeight);
-	        // The views have no IDs assigned here, so the ID-based rules depend on whatever Id the
-	        // views already return.
+	        // The parent rules pass r_l's unset Id (-1), which is also RelativeLayout.True.
 	        rlp.AddRule(LayoutRules.AlignParentBottom, r_l.Id);
 			textBg.SetImageBitmap(sd.TextBgImage);
 			textBg.SetScaleType(ImageView.ScaleType.FitEnd);
@@ -94,6 +96,7 @@ namespace SmartExtensionCS.Utils.Widget
 			r_l.AddView(textBg, rlp);
 
 			textTime = new AefTextView(Context, null);
+			textTime.Id = 1;
 			rlp = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 			rlp.AddRule(LayoutRules.AlignParentBottom, r_l.Id);
 			rlp.AddRule(LayoutRules.AlignParentLeft, r_l.Id);
@@ -103,6 +106,7 @@ namespace SmartExtensionCS.Utils.Widget
 			r_l.AddView(textTime, rlp);
 
 			textTitle = new AefTextView(Context, null);
+			textTitle.Id = 2;
 			rlp = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 			rlp.AddRule(LayoutRules.AlignLeft, textTime.Id);
 			rlp.AddRule(LayoutRules.AlignBottom, textTime.Id);
