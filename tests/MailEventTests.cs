@@ -56,16 +56,22 @@ namespace Tests
 		}
 
 		[Fact]
-		public void NothingIsInsertedBeforeRegistrationOrForAMailThatK9DoesNotHold()
+		public void NothingIsInsertedBeforeRegistration()
 		{
 			using var unregistered = new TestPhone();
 			AddMail(unregistered, 7, "Lunch", "See you at noon");
 			unregistered.Broadcast(MailReceived, "email://messages/1/INBOX/7");
 			Assert.Empty(unregistered.Rows(Aef.Notification.Event.Uri));
+		}
 
+		[Fact]
+		public void AMailThatK9DoesNotHoldBecomesAnEventFromTheIntentWithoutPreview()
+		{
 			using var phone = RegisteredPhone();
-			phone.Broadcast(MailReceived, "email://messages/1/INBOX/8");
-			Assert.Empty(phone.Rows(Aef.Notification.Event.Uri));
+			phone.Broadcast(MailReceived, "email://messages/1/INBOX/8", "com.fsck.k9.intent.extra.SUBJECT", "Lunch");
+
+			var e = Assert.Single(phone.Rows(Aef.Notification.Event.Uri));
+			Assert.Equal(("Lunch", "\n\nMail Received.\n"), (e["display_name"], e["message"]));
 		}
 
 		[Fact]

@@ -46,13 +46,13 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 		}
 
 		/// <summary>
-		/// Preview must not be null here. A preview longer than 3 characters keeps only its first
-		/// 3, so "Hello" becomes "Hel..." followed by a blank line and "Mail Received.".
+		/// A preview longer than 3 characters keeps only its first 3, so "Hello" becomes "Hel..."
+		/// followed by a blank line and "Mail Received."; a missing preview leaves its line empty.
 		/// </summary>
 		public void CreateMessageString (MailInformation mail)
 		{
 			var sb = new StringBuilder ();
-			if (mail.Preview.Length > 3) {
+			if (mail.HasPreview && mail.Preview.Length > 3) {
 				sb.Append (mail.Preview.Substring (0, 3));
 				sb.AppendLine ("...");
 			} else {
@@ -72,9 +72,9 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			// ----------------------------
 			Date date;
 			// Fields are passed one by one into the java.util.Date constructor, which counts years
-			// from 1900 and months from 0, unlike DateTime.
-			date = new Date(mail.SendDate.Year,
-			                mail.SendDate.Month,
+			// from 1900 and months from 0, unlike DateTime, so both are shifted here.
+			date = new Date(mail.SendDate.Year - 1900,
+			                mail.SendDate.Month - 1,
 			                mail.SendDate.Day,
 			                mail.SendDate.Hour,
 			                mail.SendDate.Minute,
