@@ -108,19 +108,13 @@ namespace SmartExtensionCS.Utils.Sensor
         {
             try
             {
-                // A socket from an earlier registration still holds the name, so it is closed first.
+                // A socket from an earlier registration still holds the name, so it is closed
+                // first, with its reader thread; at most one thread is tracked.
                 if (sock_ != null)
                 {
                     CloseSocket();
                 }
                 sock_ = new LocalServerSocket(SocketName);
-                // A reader thread from an earlier registration is interrupted and replaced, so at
-                // most one thread is tracked.
-                if (thread_ != null)
-                {
-                    thread_.Interrupt();
-                    thread_ = null;
-                }
                 thread_ = new Thread(ServerThread);
                 thread_.Start();
                 SendSensorStartListeningIntent();
