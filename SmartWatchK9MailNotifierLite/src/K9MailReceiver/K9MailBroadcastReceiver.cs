@@ -19,14 +19,14 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 		public override void OnReceive (Context context, Intent intent)
 		{
 			if (context == null) {
-				LorneBex.Error ("K9 OnReceive() : context == null");
+				AppLog.Error ("K9 OnReceive() : context == null");
 				return;
 			}
 			if (intent == null) {
-				LorneBex.Error ("K9 OnReceive() : intent == null");
+				AppLog.Error ("K9 OnReceive() : intent == null");
 				return;
 			}
-			LorneBex.Verbose ("K9 OnReceive(), intent.Action: " + intent.Action);
+			AppLog.Verbose ("K9 OnReceive(), intent.Action: " + intent.Action);
 			
 			// Extension serviceにイベントを渡す。
 			try {
@@ -35,7 +35,7 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 				intent.SetClass (context, typeof(SWNotificationService));
 				context.StartService (intent);
 			} catch (Exception ex) {
-				LorneBex.Error ("K9 OnReceive() : Failed to start servie", ex);
+				AppLog.Error ("K9 OnReceive() : Failed to start servie", ex);
 			}
 		}
 	}

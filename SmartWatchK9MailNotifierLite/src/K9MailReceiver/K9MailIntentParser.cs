@@ -46,25 +46,25 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 				info.Uid = int.Parse(uri.PathSegments[2], System.Globalization.NumberStyles.Any);
 				
 			} catch(Exception ex) {
-				LorneBex.Warn("Failed to get mail-receive data.", ex);
+				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 			
 			try {
 				info.Account = intent.GetStringExtra("com.fsck.k9.intent.extra.ACCOUNT");
 			} catch(Exception ex) {
-				LorneBex.Warn("Failed to get mail-receive data.", ex);
+				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 			
 			try {
 				info.Folder = intent.GetStringExtra("com.fsck.k9.intent.extra.FOLDER");
 			} catch(Exception ex) {
-				LorneBex.Warn("Failed to get mail-receive data.", ex);
+				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 			
 			try {
 				Java.Util.Date sendDate = intent.GetSerializableExtra("com.fsck.k9.intent.extra.SENT_DATE") as Java.Util.Date;
 				if (sendDate == null) {
-					LorneBex.Warn("Failed to retrieve SEND_DATE");
+					AppLog.Warn("Failed to retrieve SEND_DATE");
 				} else {
 					// java.util.Date counts years from 1900 and months from 0, e.g. Year 124 and
 					// Month 2 become 2024-03; Date is the day of the month, read in the device's
@@ -72,45 +72,45 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 					info.SendDate = new DateTime(sendDate.Year + 1900, sendDate.Month + 1, sendDate.Date, sendDate.Hours, sendDate.Minutes, sendDate.Seconds);
 				}
 			} catch(Exception ex) {
-				LorneBex.Warn("Failed to convert to DateTime from Java.Util.Date.", ex);
+				AppLog.Warn("Failed to convert to DateTime from Java.Util.Date.", ex);
 			}
 			
 			try {
 				info.Sender = intent.GetStringExtra("com.fsck.k9.intent.extra.FROM");
 			} catch(Exception ex) {
-				LorneBex.Warn("Failed to get mail-receive data.", ex);
+				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 
 			try {
 				info.To = intent.GetStringExtra("com.fsck.k9.intent.extra.TO");
 			} catch(Exception ex) {
-				LorneBex.Warn("Failed to get mail-receive data.", ex);
+				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 
 			try {
 				info.Cc = intent.GetStringExtra("com.fsck.k9.intent.extra.CC");
 			} catch(Exception ex) {
-				LorneBex.Warn("Failed to get mail-receive data.", ex);
+				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 
 			try {
 				info.Bcc = intent.GetStringExtra("com.fsck.k9.intent.extra.BCC");
 			} catch(Exception ex) {
-				LorneBex.Warn("Failed to get mail-receive data.", ex);
+				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 
 
 			try {
 				info.Subject = intent.GetStringExtra("com.fsck.k9.intent.extra.SUBJECT");
 			} catch(Exception ex) {
-				LorneBex.Warn("Failed to get mail-receive data.", ex);
+				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 
 
 			try {
 				info.FromSelf = intent.GetBooleanExtra("com.fsck.k9.intent.extra.FROM_SELF", false);
 			} catch(Exception ex) {
-				LorneBex.Warn("Failed to get mail-receive data.", ex);
+				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 
 			

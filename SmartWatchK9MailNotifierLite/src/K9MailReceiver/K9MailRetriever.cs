@@ -58,7 +58,7 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 					result = GetIntValue("unread", cursor);
 				}
 			} catch(Exception ex) {
-				LorneBex.Error("GetUnreadCount() : Failed to query Account", ex);
+				AppLog.Error("GetUnreadCount() : Failed to query Account", ex);
 			} finally {
 				CloseCursor(cursor);
 			}
@@ -115,7 +115,7 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 					result = GetIntValue("accountNumber", cursor);
 				}
 			} catch(Exception ex) {
-				LorneBex.Error("GetAccountNo() : Failed to query AccountUnread", ex);
+				AppLog.Error("GetAccountNo() : Failed to query AccountUnread", ex);
 			} finally {
 				CloseCursor(cursor);
 			}
@@ -145,7 +145,7 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 					result = GetStringValue("accountName", cursor);
 				}
 			} catch(Exception ex) {
-				LorneBex.Error("GetAccountNo() : Failed to query AccountUnread", ex);
+				AppLog.Error("GetAccountNo() : Failed to query AccountUnread", ex);
 			} finally {
 				CloseCursor(cursor);
 			}
@@ -180,13 +180,13 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 			// Fills the given record in place when one is passed, so the caller's object is
 			// changed as well as returned.
 			var result = orginfo ?? new MailInformation();
-			LorneBex.Verbose("ExtractEmailInfo() orgInfo: " + result.ToString());
+			AppLog.Verbose("ExtractEmailInfo() orgInfo: " + result.ToString());
 			// Each column is read in its own try; a missing column or bad value only logs and
 			// keeps the field's earlier value.
 			try {
 				result.Account = GetStringValue("account", cursor);
 			} catch(Exception ex) {
-				LorneBex.Warn("ExtractMailInfo Failed to query Message(Account)", ex);
+				AppLog.Warn("ExtractMailInfo Failed to query Message(Account)", ex);
 			}
 			try {
 				string uriString = GetStringValue("uri", cursor);
@@ -197,7 +197,7 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 				result.AccountNumber = int.Parse(uri.PathSegments[0]); 
 				result.Folder = uri.PathSegments[1];
 			} catch(Exception ex) {
-				LorneBex.Warn("ExtractMailInfo Failed to query Message(uri)", ex);
+				AppLog.Warn("ExtractMailInfo Failed to query Message(uri)", ex);
 			}
 			try {
 				long time = GetLongValue("date", cursor);
@@ -206,27 +206,27 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 				// 0-based, so they are shifted as in the intent parser.
 				result.SendDate = new DateTime(d.Year + 1900, d.Month + 1, d.Date, d.Hours, d.Minutes, d.Seconds);
 			} catch(Exception ex) {
-				LorneBex.Warn("ExtractMailInfo Failed to query Message(Date)", ex);
+				AppLog.Warn("ExtractMailInfo Failed to query Message(Date)", ex);
 			}
 			try {
 				result.Sender = GetStringValue("sender", cursor);
 			} catch(Exception ex) {
-				LorneBex.Warn("ExtractMailInfo Failed to query Message(Sender)", ex);
+				AppLog.Warn("ExtractMailInfo Failed to query Message(Sender)", ex);
 			}
 			try {
 				result.Subject = GetStringValue("subject", cursor);
 			} catch(Exception ex) {
-				LorneBex.Warn("ExtractMailInfo Failed to query Message(Subject)", ex);
+				AppLog.Warn("ExtractMailInfo Failed to query Message(Subject)", ex);
 			}
 			try {
 				result.Uid = GetIntValue("_id", cursor);
 			} catch(Exception ex) {
-				LorneBex.Warn("ExtractMailInfo Failed to query Message(Id)", ex);
+				AppLog.Warn("ExtractMailInfo Failed to query Message(Id)", ex);
 			}
 			try {
 				result.Preview = GetStringValue("preview", cursor);
 			} catch(Exception ex) {
-				LorneBex.Warn("ExtractMailInfo Failed to query Message(Preview)", ex);
+				AppLog.Warn("ExtractMailInfo Failed to query Message(Preview)", ex);
 			}
 			
 			return result;
@@ -264,10 +264,10 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 				if (FirstCursor(cursor)) {
 					result = ExtractMailInfo(result, cursor);
 				} else {
-					LorneBex.Warn("FindMail() : Faild to Query Mail(FindCursor() == false), InBoxUri: " + K9Provider.InBoxUri);
+					AppLog.Warn("FindMail() : Faild to Query Mail(FindCursor() == false), InBoxUri: " + K9Provider.InBoxUri);
 				}
 			} catch(Exception ex) {
-				LorneBex.Error("FindMail() : Faild to Query Mail", ex);
+				AppLog.Error("FindMail() : Faild to Query Mail", ex);
 			} finally {
 				CloseCursor(cursor);
 			}

@@ -56,7 +56,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 		protected override Java.Lang.Object DoInBackground(params Java.Lang.Object[] native_parms)
 		{
 			try {
-				LorneBex.Verbose("Add new MailEvent");
+				AppLog.Verbose("Add new MailEvent");
 				var mailInfo = K9MailIntentParser.ParseIntent(intent_);
 
 				var retriever = new K9MailRetriever(context_);
@@ -72,7 +72,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 				return true;
 				
 			} catch(Exception ex) {
-				LorneBex.Error("Failed to Add Event.", ex);
+				AppLog.Error("Failed to Add Event.", ex);
 				return false;
 			}
 		}
@@ -99,7 +99,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			// Without a registered source the event cannot be tied to this extension, so nothing
 			// is inserted.
 			if (sourceId == NotificationUtil.InvalidID) {
-				LorneBex.Error("Failed to insert notificaiton data");
+				AppLog.Error("Failed to insert notificaiton data");
 				return;
 			}
 			
@@ -127,15 +127,15 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 				values.Put(Aef.Notification.EventColumns.SourceId, sourceId);
 				#endregion
 
-				LorneBex.Verbose("MailInfo :" + mail.ToString());
-				LorneBex.Verbose("ContentValues: " + values.ToString());
+				AppLog.Verbose("MailInfo :" + mail.ToString());
+				AppLog.Verbose("ContentValues: " + values.ToString());
 
 				global::Android.Net.Uri recDataUri = context_.ContentResolver.Insert(Aef.Notification.Event.Uri, values);
 				// Insert may return null, which throws here; the catch below logs it as an insert
 				// failure even though the row may have been written.
-				LorneBex.Verbose("Insert finished, uri: " + recDataUri.ToString());
+				AppLog.Verbose("Insert finished, uri: " + recDataUri.ToString());
 			} catch(Exception ex) {
-				LorneBex.Error("Failed to insert notification event", ex);
+				AppLog.Error("Failed to insert notification event", ex);
 			}
 			
 		}

@@ -47,7 +47,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			// the result does not report failure here.
 			long sourceId = NotificationUtil.GetSourceId(context_, "EXTENSION_SPECIFICID_JP_ANDROID_ZENTANO_SMARTWATCHK9MAILNOTIFIER_LITE");
 			if (sourceId == NotificationUtil.InvalidID) {
-				LorneBex.Error("Failed to insert notificaiton data");
+				AppLog.Error("Failed to insert notificaiton data");
 				return true;
 			}
 			
@@ -67,16 +67,16 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 					values.Put(Aef.Notification.EventColumns.ProfileImageUri, imagePath);
 				values.Put(Aef.Notification.EventColumns.PublishedTime, publishTime);
 				values.Put(Aef.Notification.EventColumns.SourceId, sourceId);
-				LorneBex.Verbose("ContentValues: " + values.ToString());
+				AppLog.Verbose("ContentValues: " + values.ToString());
 
 				#endregion
 
 				global::Android.Net.Uri recDataUri = context_.ContentResolver.Insert(Aef.Notification.Event.Uri, values);
 				// A null return from Insert throws here and is logged as an insert failure by the
 				// catch below.
-				LorneBex.Verbose("Insert finished, uri: " + recDataUri.ToString());
+				AppLog.Verbose("Insert finished, uri: " + recDataUri.ToString());
 			} catch(Exception ex) {
-				LorneBex.Error("Failed to insert notification event", ex);
+				AppLog.Error("Failed to insert notification event", ex);
 			}
 
 			return true;
@@ -100,7 +100,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 				intent.PutExtra("body", body);
 				context.StartService(intent);
 			} catch(Exception ex) {
-				LorneBex.Error("Failed to start service(SendShowMessageIntent())", ex);
+				AppLog.Error("Failed to start service(SendShowMessageIntent())", ex);
 			}
 		}
 	}

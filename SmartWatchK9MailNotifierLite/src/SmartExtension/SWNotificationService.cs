@@ -70,14 +70,14 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 		public override void OnCreate ()
 		{
 			base.OnCreate ();
-			LorneBex.Verbose ("OnCreate() : SWNotificationService Created");
+			AppLog.Verbose ("OnCreate() : SWNotificationService Created");
 			handler_ = new Handler ();
 		}
 
 		public override void OnDestroy ()
 		{
 			base.OnDestroy ();
-			LorneBex.Verbose ("OnDestroy() : SWNotificationService Destroyd");
+			AppLog.Verbose ("OnDestroy() : SWNotificationService Destroyd");
 		}
 		
 		/// <summary>
@@ -94,7 +94,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 		{
 			if (intent != null)
 			{
-				LorneBex.Verbose("OnStartCommand() action: " + intent.Action);
+				AppLog.Verbose("OnStartCommand() action: " + intent.Action);
 				
 				// 通知が来た時に呼ばれる。
 				if (K9Intents.ActionEmailReceived.Equals(intent.Action))
@@ -104,7 +104,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 						var task = new SWMailEventSender(this, intent, IsLiteVersion);
 						task.Execute();
 					}catch (Exception ex){
-						LorneBex.Error("Failed to Add Event.", ex);
+						AppLog.Error("Failed to Add Event.", ex);
 					}
 				}
 			
@@ -119,7 +119,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 					}
 					catch (Exception ex)
 					{
-						LorneBex.Error("Failed to Show Message, intent: " + intent.ToString (), ex);
+						AppLog.Error("Failed to Show Message, intent: " + intent.ToString (), ex);
 					}
 				}
 			}
@@ -160,12 +160,12 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 						}
 					}
 				} catch (Exception ex) {
-					LorneBex.Error ("Failed to show Update string", ex);
+					AppLog.Error ("Failed to show Update string", ex);
 				}
 			}
 
 			// 接続が確立されたことを確認する必要のある処理を記述
-			LorneBex.Verbose ("OnRegisterRequest()"); 
+			AppLog.Verbose ("OnRegisterRequest()"); 
 		}
 		
 		/// <summary>
@@ -183,7 +183,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			// Action1 is the Remove action registered for the source, but here it opens the paid
 			// edition's store page.
 			var action = intent.GetStringExtra (Aef.Notification.Intents.ExtraActoin);
-			LorneBex.Verbose (string.Format ("OnViewEvent(), action: {0}", action));
+			AppLog.Verbose (string.Format ("OnViewEvent(), action: {0}", action));
 			if (Aef.Notification.Intents.ExtensionAction1.Equals (action)) {
 				try {
 					var uri = Android.Net.Uri.Parse (GetString (Resource.String.NormalVersionMarketUri));
@@ -192,7 +192,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 					intent2.SetFlags (ActivityFlags.NewTask);
 					this.StartActivity (intent2);
 				} catch (Exception ex) {
-					LorneBex.Error ("Failed to Open Android Market.", ex);
+					AppLog.Error ("Failed to Open Android Market.", ex);
 				}
 			}
 		}
@@ -208,7 +208,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 				var eventSelection = string.Format ("{0} = {1}", Aef.Notification.EventColumns.Id, eventId);
 				NotificationUtil.DeleteEvents (this, eventSelection, null);
 			} catch (Exception ex) {
-				LorneBex.Error ("Failed to delete Event.", ex);
+				AppLog.Error ("Failed to delete Event.", ex);
 			}
 		}
 		
@@ -221,7 +221,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 					1);
 				NotificationUtil.DeleteEvents (this, eventSelection, null);
 			} catch (Exception ex) {
-				LorneBex.Error ("Failed to delete Read Event.", ex);
+				AppLog.Error ("Failed to delete Read Event.", ex);
 			}
 		}
 		#endregion

@@ -31,10 +31,10 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 				if (pref != null) {
 					pref.PreferenceClick += new EventHandler<Preference.PreferenceClickEventArgs> (pref_GetNormal_Click);
 				} else {
-					LorneBex.Warn ("Failed to find GetNormalVersion Preferene.");
+					AppLog.Warn ("Failed to find GetNormalVersion Preferene.");
 				}
 			} catch (System.Exception ex) {
-				LorneBex.Error ("Failed to configure Preference GetNormalversion.", ex);
+				AppLog.Error ("Failed to configure Preference GetNormalversion.", ex);
 			}
 			
 			// 削除用Preferenceの登録
@@ -43,10 +43,10 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 				if (pref != null) {
 					pref.PreferenceClick += new EventHandler<Preference.PreferenceClickEventArgs> (pref_PreferenceClick);
 				} else {
-					LorneBex.Warn ("Failed to find DeleteEvents Preferene.");
+					AppLog.Warn ("Failed to find DeleteEvents Preferene.");
 				}
 			} catch (System.Exception ex) {
-				LorneBex.Error ("Failed to configure Preference_DeleteEvents.", ex);
+				AppLog.Error ("Failed to configure Preference_DeleteEvents.", ex);
 			}
 		}
 		
@@ -61,7 +61,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 				var intent = new Intent (Intent.ActionView, uri);
 				this.StartActivity (intent);
 			} catch (System.Exception ex) {
-				LorneBex.Error ("Failed to Open Android Market.", ex);
+				AppLog.Error ("Failed to Open Android Market.", ex);
 			}
 		}
 		

@@ -130,7 +130,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 				#endregion
 				
 			} catch (Exception ex) {
-				LorneBex.Error ("An error occured while createing ContentValue.", ex);
+				AppLog.Error ("An error occured while createing ContentValue.", ex);
 			}
 			return rc;
 		}

@@ -25,16 +25,16 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 		public override void OnReceive (Context context, Intent intent)
 		{
 			if (context == null) {
-				LorneBex.Error ("SW OnReceive() : context == null");
+				AppLog.Error ("SW OnReceive() : context == null");
 				return;
 			}
 			if (intent == null) {
-				LorneBex.Error ("SW OnReceive() : intent == null");
+				AppLog.Error ("SW OnReceive() : intent == null");
 				return;
 			}
 
 			// type: com.sonyericsson.extras.liveware.aef.notification.VIEW_EVENT_DETAIL
-			LorneBex.Verbose ("SW OnReceive(), intent.Action: " + intent.Action);
+			AppLog.Verbose ("SW OnReceive(), intent.Action: " + intent.Action);
 			// Extension serviceにイベントを渡す。
 			try {
 				// Reusing the received intent keeps its action and extras, so the service sees the
@@ -42,7 +42,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 				intent.SetClass (context, typeof(SWNotificationService));
 				context.StartService (intent);
 			} catch (Exception ex) {
-				LorneBex.Error("SW OnReceive() : Failed to start servie", ex);
+				AppLog.Error("SW OnReceive() : Failed to start servie", ex);
 			}
 		}
 	}

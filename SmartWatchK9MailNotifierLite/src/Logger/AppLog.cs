@@ -6,7 +6,7 @@ namespace SmartWatchK9MailNotifierLite.Logger
 	/// <summary>
 	/// Static logger writing to Android Log under one tag.
 	/// </summary>
-	public class LorneBex
+	public class AppLog
 	{
 		/// <summary>
 		/// Only the Debug, Info and Verbose overloads that take an exception honour this flag; Warn
@@ -18,7 +18,7 @@ namespace SmartWatchK9MailNotifierLite.Logger
 		
 		public static void Debug (string message)
 		{
-			Log.Debug (LorneBex.LOG_TAG, message);
+			Log.Debug (AppLog.LOG_TAG, message);
 		}
 		
 		/// <summary>
@@ -29,33 +29,33 @@ namespace SmartWatchK9MailNotifierLite.Logger
 			if (!DEBUG) {
 				return;
 			}
-			LorneBex.Debug (string.Format ("{0}, exception: {1}", message, ex.ToString ()));
+			AppLog.Debug (string.Format ("{0}, exception: {1}", message, ex.ToString ()));
 		}
 		
 		public static void Warn (string message)
 		{
-			Log.Warn (LorneBex.LOG_TAG, message);
+			Log.Warn (AppLog.LOG_TAG, message);
 		}
 		
 		public static void Warn (string message, System.Exception ex)
 		{
 			// ex.ToString() is called, so ex must not be null.
-			LorneBex.Warn (string.Format ("{0}, exception: {1}", message, ex.ToString ()));
+			AppLog.Warn (string.Format ("{0}, exception: {1}", message, ex.ToString ()));
 		}
 		
 		public static void Error (string message)
 		{
-			Log.Error (LorneBex.LOG_TAG, message);
+			Log.Error (AppLog.LOG_TAG, message);
 		}
 		
 		public static void Error (string message, System.Exception ex)
 		{
-			LorneBex.Error (string.Format ("{0}, exception: {1}", message, ex.ToString ()));
+			AppLog.Error (string.Format ("{0}, exception: {1}", message, ex.ToString ()));
 		}
 		
 		public static void Info (string message)
 		{
-			Log.Info (LorneBex.LOG_TAG, message);
+			Log.Info (AppLog.LOG_TAG, message);
 		}
 		
 		public static void Info (string message, System.Exception ex)
@@ -63,12 +63,12 @@ namespace SmartWatchK9MailNotifierLite.Logger
 			if (!DEBUG) {
 				return;
 			}
-			LorneBex.Info (string.Format ("{0}, exception: {1}", message, ex.ToString ()));
+			AppLog.Info (string.Format ("{0}, exception: {1}", message, ex.ToString ()));
 		}
 		
 		public static void Verbose (string message)
 		{
-			Log.Verbose (LorneBex.LOG_TAG, message);
+			Log.Verbose (AppLog.LOG_TAG, message);
 		}
 		
 		public static void Verbose (string message, System.Exception ex)
@@ -76,7 +76,7 @@ namespace SmartWatchK9MailNotifierLite.Logger
 			if (!DEBUG) {
 				return;
 			}
-			LorneBex.Verbose (string.Format ("{0}, exception: {1}", message, ex.ToString ()));
+			AppLog.Verbose (string.Format ("{0}, exception: {1}", message, ex.ToString ()));
 		}
 	}
 }
