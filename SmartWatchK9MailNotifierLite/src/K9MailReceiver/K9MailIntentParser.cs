@@ -24,7 +24,7 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 		{
 			// Only the new-mail broadcast carries the URI layout and extras read below; any other
 			// action is rejected before anything is built.
-			if (intent.Action != "com.fsck.k9.intent.action.EMAIL_RECEIVED") {
+			if (intent.Action != K9Intents.ActionEmailReceived) {
 				throw new ArgumentOutOfRangeException("intent");
 			}
 				
@@ -50,19 +50,19 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 			}
 			
 			try {
-				info.Account = intent.GetStringExtra("com.fsck.k9.intent.extra.ACCOUNT");
+				info.Account = intent.GetStringExtra(K9Intents.ExtraAccount);
 			} catch(Exception ex) {
 				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 			
 			try {
-				info.Folder = intent.GetStringExtra("com.fsck.k9.intent.extra.FOLDER");
+				info.Folder = intent.GetStringExtra(K9Intents.ExtraFolder);
 			} catch(Exception ex) {
 				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 			
 			try {
-				Java.Util.Date sendDate = intent.GetSerializableExtra("com.fsck.k9.intent.extra.SENT_DATE") as Java.Util.Date;
+				Java.Util.Date sendDate = intent.GetSerializableExtra(K9Intents.ExtraSendDate) as Java.Util.Date;
 				if (sendDate == null) {
 					AppLog.Warn("Failed to retrieve SEND_DATE");
 				} else {
@@ -76,39 +76,39 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 			}
 			
 			try {
-				info.Sender = intent.GetStringExtra("com.fsck.k9.intent.extra.FROM");
+				info.Sender = intent.GetStringExtra(K9Intents.ExtraFrom);
 			} catch(Exception ex) {
 				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 
 			try {
-				info.To = intent.GetStringExtra("com.fsck.k9.intent.extra.TO");
+				info.To = intent.GetStringExtra(K9Intents.ExtraTo);
 			} catch(Exception ex) {
 				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 
 			try {
-				info.Cc = intent.GetStringExtra("com.fsck.k9.intent.extra.CC");
+				info.Cc = intent.GetStringExtra(K9Intents.ExtraCc);
 			} catch(Exception ex) {
 				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 
 			try {
-				info.Bcc = intent.GetStringExtra("com.fsck.k9.intent.extra.BCC");
-			} catch(Exception ex) {
-				AppLog.Warn("Failed to get mail-receive data.", ex);
-			}
-
-
-			try {
-				info.Subject = intent.GetStringExtra("com.fsck.k9.intent.extra.SUBJECT");
+				info.Bcc = intent.GetStringExtra(K9Intents.ExtraBcc);
 			} catch(Exception ex) {
 				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}
 
 
 			try {
-				info.FromSelf = intent.GetBooleanExtra("com.fsck.k9.intent.extra.FROM_SELF", false);
+				info.Subject = intent.GetStringExtra(K9Intents.ExtraSubject);
+			} catch(Exception ex) {
+				AppLog.Warn("Failed to get mail-receive data.", ex);
+			}
+
+
+			try {
+				info.FromSelf = intent.GetBooleanExtra(K9Intents.ExtraFromSelf, false);
 			} catch(Exception ex) {
 				AppLog.Warn("Failed to get mail-receive data.", ex);
 			}

@@ -49,13 +49,13 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 				cursor = Context.ContentResolver.Query(
 						K9Provider.GetAccountUnreadUri(accountNo),
 						K9Provider.AccountUnreadColumns.DefaultColumns,
-						String.Format("{0} = {1}", "accountNumber", accountNo),
+						String.Format("{0} = {1}", K9Provider.AccountColumns.AccountNumber, accountNo),
 						null,
 						null
 					);
 
 				if (FirstCursor(cursor)) {
-					result = GetIntValue("unread", cursor);
+					result = GetIntValue(K9Provider.AccountUnreadColumns.UnreadCount, cursor);
 				}
 			} catch(Exception ex) {
 				AppLog.Error("GetUnreadCount() : Failed to query Account", ex);
@@ -106,13 +106,13 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 				cursor = Context.ContentResolver.Query(
 						K9Provider.AccountUri,
 						K9Provider.AccountColumns.DefaultColumns,
-						String.Format("{0} = ?", "accountName"),
+						String.Format("{0} = ?", K9Provider.AccountColumns.AccountName),
 						new string[] { accountName ?? "" },
 						null
 					);
 
 				if (FirstCursor(cursor)) {
-					result = GetIntValue("accountNumber", cursor);
+					result = GetIntValue(K9Provider.AccountColumns.AccountNumber, cursor);
 				}
 			} catch(Exception ex) {
 				AppLog.Error("GetAccountNo() : Failed to query AccountUnread", ex);
@@ -136,13 +136,13 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 				cursor = Context.ContentResolver.Query(
 						K9Provider.AccountUri
 					,	K9Provider.AccountColumns.DefaultColumns
-					,	String.Format("{0} = ?", "accountNumber")
+					,	String.Format("{0} = ?", K9Provider.AccountColumns.AccountNumber)
 					,	new string[] { accountNo ?? "" }
 					,	null
 					);
 
 				if (FirstCursor(cursor)) {
-					result = GetStringValue("accountName", cursor);
+					result = GetStringValue(K9Provider.AccountColumns.AccountName, cursor);
 				}
 			} catch(Exception ex) {
 				AppLog.Error("GetAccountNo() : Failed to query AccountUnread", ex);
@@ -159,9 +159,7 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 		/// <param name="cursor">Cursor.</param>
 		private MailInformation ExtractMailInfo(ICursor cursor) 
 		{
-			MailInformation result = new MailInformation();;
-			
-			return ExtractMailInfo(result, cursor);
+			return ExtractMailInfo(new MailInformation(), cursor);
 		}
 		
 		/// <summary>
@@ -184,12 +182,12 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 			// Each column is read in its own try; a missing column or bad value only logs and
 			// keeps the field's earlier value.
 			try {
-				result.Account = GetStringValue("account", cursor);
+				result.Account = GetStringValue(K9Provider.MessageColumns.Account, cursor);
 			} catch(Exception ex) {
 				AppLog.Warn("ExtractMailInfo Failed to query Message(Account)", ex);
 			}
 			try {
-				string uriString = GetStringValue("uri", cursor);
+				string uriString = GetStringValue(K9Provider.MessageColumns.Uri, cursor);
 				global::Android.Net.Uri uri = global::Android.Net.Uri.Parse(uriString);
 				result.Uri = uri;
 				// Provider URI segments are account number, then folder; int.Parse throws on a
@@ -200,7 +198,7 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 				AppLog.Warn("ExtractMailInfo Failed to query Message(uri)", ex);
 			}
 			try {
-				long time = GetLongValue("date", cursor);
+				long time = GetLongValue(K9Provider.MessageColumns.SendDate, cursor);
 				var d = new Java.Util.Date(time);
 				// The "date" column is epoch milliseconds; Date's year and month are 1900- and
 				// 0-based, so they are shifted as in the intent parser.
@@ -209,22 +207,22 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 				AppLog.Warn("ExtractMailInfo Failed to query Message(Date)", ex);
 			}
 			try {
-				result.Sender = GetStringValue("sender", cursor);
+				result.Sender = GetStringValue(K9Provider.MessageColumns.Sender, cursor);
 			} catch(Exception ex) {
 				AppLog.Warn("ExtractMailInfo Failed to query Message(Sender)", ex);
 			}
 			try {
-				result.Subject = GetStringValue("subject", cursor);
+				result.Subject = GetStringValue(K9Provider.MessageColumns.Subject, cursor);
 			} catch(Exception ex) {
 				AppLog.Warn("ExtractMailInfo Failed to query Message(Subject)", ex);
 			}
 			try {
-				result.Uid = GetIntValue("_id", cursor);
+				result.Uid = GetIntValue(K9Provider.MessageColumns.Id, cursor);
 			} catch(Exception ex) {
 				AppLog.Warn("ExtractMailInfo Failed to query Message(Id)", ex);
 			}
 			try {
-				result.Preview = GetStringValue("preview", cursor);
+				result.Preview = GetStringValue(K9Provider.MessageColumns.Preview, cursor);
 			} catch(Exception ex) {
 				AppLog.Warn("ExtractMailInfo Failed to query Message(Preview)", ex);
 			}
@@ -257,7 +255,7 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 				cursor = Context.ContentResolver.Query(
 						K9Provider.InBoxUri
 					,	K9Provider.MessageColumns.DefaultColumns
-					,	String.Format("{0} = {1}", "_id", uuid) 
+					,	String.Format("{0} = {1}", K9Provider.MessageColumns.Id, uuid) 
 					,	null
 					,	null
 					);

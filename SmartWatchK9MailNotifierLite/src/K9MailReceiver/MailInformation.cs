@@ -101,7 +101,7 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 			int uid, 
 			int accountNo,
 			Uri uri, 
-			string preveiw)
+			string preview)
 		{
 			this.Account = account;
 			this.Folder = folder;
@@ -115,7 +115,7 @@ namespace SmartWatchK9MailNotifierLite.K9MailReceiver
 			this.Uid = uid;
 			this.AccountNumber = accountNo;
 			this.Uri = uri;
-			this.Preview = preveiw;
+			this.Preview = preview;
 		}
 
 		/// <summary>

@@ -35,7 +35,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			}
 			// Same action check as ParseIntent, done here so a wrong intent fails at construction
 			// and not later in the background thread.
-			if (!"com.fsck.k9.intent.action.EMAIL_RECEIVED".Equals(intent.Action)) {
+			if (!K9Intents.ActionEmailReceived.Equals(intent.Action)) {
 				throw new ArgumentOutOfRangeException("intent");
 			}
 
@@ -95,7 +95,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			}
 			#endregion
 			
-			long sourceId = NotificationUtil.GetSourceId(context_, "EXTENSION_SPECIFICID_JP_ANDROID_ZENTANO_SMARTWATCHK9MAILNOTIFIER_LITE");
+			long sourceId = NotificationUtil.GetSourceId(context_, SWNotificationService.ExtensionSpecificId);
 			// Without a registered source the event cannot be tied to this extension, so nothing
 			// is inserted.
 			if (sourceId == NotificationUtil.InvalidID) {

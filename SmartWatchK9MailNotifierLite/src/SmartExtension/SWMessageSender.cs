@@ -45,7 +45,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			#endregion
 			// With no registered source id nothing is inserted; the task still returns true, since
 			// the result does not report failure here.
-			long sourceId = NotificationUtil.GetSourceId(context_, "EXTENSION_SPECIFICID_JP_ANDROID_ZENTANO_SMARTWATCHK9MAILNOTIFIER_LITE");
+			long sourceId = NotificationUtil.GetSourceId(context_, SWNotificationService.ExtensionSpecificId);
 			if (sourceId == NotificationUtil.InvalidID) {
 				AppLog.Error("Failed to insert notificaiton data");
 				return true;
@@ -94,10 +94,10 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			try {
 				// Sends the title and body as a show-message action to SWNotificationService
 				// through StartService; any failure only logs.
-				global::Android.Content.Intent intent = new global::Android.Content.Intent(context, typeof(SWNotificationService));
-				intent.SetAction("jp.android.zentano.smartwatchk9mailntifier.intents.showmessage");
-				intent.PutExtra("title", title);
-				intent.PutExtra("body", body);
+				Intent intent = new Intent(context, typeof(SWNotificationService));
+				intent.SetAction(SWNotificationService.Intents.ActionShowMessage);
+				intent.PutExtra(SWNotificationService.Intents.ExtraShowMessageTitle, title);
+				intent.PutExtra(SWNotificationService.Intents.ExtraShowMessageBody, body);
 				context.StartService(intent);
 			} catch(Exception ex) {
 				AppLog.Error("Failed to start service(SendShowMessageIntent())", ex);

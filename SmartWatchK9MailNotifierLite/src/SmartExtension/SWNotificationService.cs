@@ -187,10 +187,10 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			if (Aef.Notification.Intents.ExtensionAction1.Equals (action)) {
 				try {
 					var uri = Android.Net.Uri.Parse (GetString (Resource.String.NormalVersionMarketUri));
-					var intent2 = new Intent (Intent.ActionView, uri);
+					var marketIntent = new Intent (Intent.ActionView, uri);
 					// NewTask is required to start an activity from a service context.
-					intent2.SetFlags (ActivityFlags.NewTask);
-					this.StartActivity (intent2);
+					marketIntent.SetFlags (ActivityFlags.NewTask);
+					this.StartActivity (marketIntent);
 				} catch (Exception ex) {
 					AppLog.Error ("Failed to Open Android Market.", ex);
 				}

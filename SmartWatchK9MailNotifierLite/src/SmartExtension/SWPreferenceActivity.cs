@@ -41,7 +41,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			try {
 				var pref = FindPreference (GetText (Resource.String.PreferenceKey_DeleteEvents));
 				if (pref != null) {
-					pref.PreferenceClick += new EventHandler<Preference.PreferenceClickEventArgs> (pref_PreferenceClick);
+					pref.PreferenceClick += new EventHandler<Preference.PreferenceClickEventArgs> (pref_DeleteEvents_Click);
 				} else {
 					AppLog.Warn ("Failed to find DeleteEvents Preferene.");
 				}
@@ -65,7 +65,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			}
 		}
 		
-		void pref_PreferenceClick (object sender, Preference.PreferenceClickEventArgs e)
+		void pref_DeleteEvents_Click (object sender, Preference.PreferenceClickEventArgs e)
 		{
 			var builder = new  AlertDialog.Builder (this);
 			builder.SetMessage(GetString(Resource.String.AskDialog_DeleteEvents));
@@ -74,7 +74,7 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			// Deletion runs on a background task so the provider call stays off the UI thread.
 			builder.SetPositiveButton(Android.Resource.String.Yes, (s, dce) => {
 				// 現在のイベントを全て削除する
-				var task = new DeleteEventsAsynkWorker(this);
+				var task = new DeleteEventsAsyncWorker(this);
 				task.Execute();
 			});
 			
@@ -95,11 +95,11 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 		
 		// Background task that removes every notification event of this extension and reports the
 		// outcome with a toast.
-		class DeleteEventsAsynkWorker : AsyncTask<Java.Lang.Object, Java.Lang.Object, int>
+		class DeleteEventsAsyncWorker : AsyncTask<Java.Lang.Object, Java.Lang.Object, int>
 		{
 			public Context Context { get; set; }
 			
-			public DeleteEventsAsynkWorker (Context context)
+			public DeleteEventsAsyncWorker (Context context)
 			{
 				// The context is needed both for the delete call and for the toast, so a null one
 				// is refused up front.
@@ -115,10 +115,8 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			/// </summary>
 			protected override Java.Lang.Object DoInBackground (params Java.Lang.Object[] native_parms)
 			{
-				var result = 0;
 				// 現在のイベントを全て削除する
-				result = NotificationUtil.DeleteAllEvents (Context);
-				return result;
+				return NotificationUtil.DeleteAllEvents (Context);
 			}
 			
 			// バックグラウンドタスクを実行するために必要なオーバーライド

@@ -56,25 +56,23 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 
 		public override ContentValues ExtensionRegistrationConfiguration {
 			get {
-				// The icon variable names look swapped against the column names they fill below;
-				// they are used as they stand.
-				var iconHost = ExtensionUtils.GetUriString (Context, Resource.Drawable.icon_extension);
-				var iconExt = ExtensionUtils.GetUriString (Context, Resource.Drawable.Icon);
+				var iconExtension = ExtensionUtils.GetUriString (Context, Resource.Drawable.icon_extension);
+				var iconHostApp = ExtensionUtils.GetUriString (Context, Resource.Drawable.Icon);
 				
 				var configurationText = Context.GetString (Resource.String.PreferenceTitle);
 				var extensionName = Context.GetString (Resource.String.ExtensionName);
 				
 				// Must equal the Register name on SWPreferenceActivity so the host can launch the
 				// settings screen.
-				var configurationAcitivyt = "jp.android.zentano.SmartWatchK9MailNotifierLite.SWPreferenceActivity";
+				var configurationActivity = "jp.android.zentano.SmartWatchK9MailNotifierLite.SWPreferenceActivity";
 				
 				var rc = new ContentValues ();
-				rc.Put (Aef.Registration.ExtensionColumns.ConfigurationActivity, configurationAcitivyt);
+				rc.Put (Aef.Registration.ExtensionColumns.ConfigurationActivity, configurationActivity);
 				rc.Put (Aef.Registration.ExtensionColumns.ConfigurationText, configurationText);
-				rc.Put (Aef.Registration.ExtensionColumns.ExtensionIconUri, iconHost);					// Image Resouce
+				rc.Put (Aef.Registration.ExtensionColumns.ExtensionIconUri, iconExtension);					// Image Resouce
 				// Must be the same key given to the ExtensionService base constructor.
 				rc.Put (Aef.Registration.ExtensionColumns.ExtensionKey, SWNotificationService.ExtensionKey);
-				rc.Put (Aef.Registration.ExtensionColumns.HostAppIconUri, iconExt);						// Image Resource
+				rc.Put (Aef.Registration.ExtensionColumns.HostAppIconUri, iconHostApp);						// Image Resource
 				rc.Put (Aef.Registration.ExtensionColumns.Name, extensionName);		
 				rc.Put (Aef.Registration.ExtensionColumns.NotificationApiVersion, RequiredNotificationApiVersion);	// ApiVersion, Max3
 				rc.Put (Aef.Registration.ExtensionColumns.PackageName, Context.PackageName);
@@ -93,17 +91,17 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 			}
 		}
 
-		public ContentValues GetSourceRegistrationConfiguration (string extensionSpeceficId)
+		public ContentValues GetSourceRegistrationConfiguration (string extensionSpecificId)
 		{
 			ContentValues rc = null;
 			
-			var iconIncomingCall = ExtensionUtils.GetUriString (Context, Resource.Drawable.icn_30x30_message_notification);
-			var iconIncomingCall2 = ExtensionUtils.GetUriString (Context, Resource.Drawable.icn_18x18_message_notification);
-			var iconIncomingCallBlackWhyte = ExtensionUtils.GetUriString (Context, Resource.Drawable.icn_18x18_black_white_message_notification);
+			var iconUri1 = ExtensionUtils.GetUriString (Context, Resource.Drawable.icn_30x30_message_notification);
+			var iconUri2 = ExtensionUtils.GetUriString (Context, Resource.Drawable.icn_18x18_message_notification);
+			var iconUriBlackWhite = ExtensionUtils.GetUriString (Context, Resource.Drawable.icn_18x18_black_white_message_notification);
 			var actionEventRemove = Context.GetString (Resource.String.ActionEventRemove);
 			// Both strings are loaded but never put into the source configuration.
-			var unused1 = Context.GetString (Resource.String.ActionEventOpen);
-			var unused2 = Context.GetString (Resource.String.ActionEventReply);
+			var actionEventOpen = Context.GetString (Resource.String.ActionEventOpen);
+			var actionEventReply = Context.GetString (Resource.String.ActionEventReply);
 			var sourceName = Context.GetString (Resource.String.ExtensionSourceName);
 			var ttsText = Context.GetString (Resource.String.TextToSpeech);
 			// Milliseconds since the Unix epoch, taken when the configuration is built.
@@ -118,12 +116,12 @@ namespace SmartWatchK9MailNotifierLite.SmartExtension
 				
 				// Only one action, Remove, is offered for events from this source.
 				rc.Put (Aef.Notification.SourceColumns.Action1, actionEventRemove);
-				rc.Put (Aef.Notification.SourceColumns.IconUri1, iconIncomingCall);
-				rc.Put (Aef.Notification.SourceColumns.IconUri2, iconIncomingCall2);
-				rc.Put (Aef.Notification.SourceColumns.IconUriBlackwhite, iconIncomingCallBlackWhyte);
+				rc.Put (Aef.Notification.SourceColumns.IconUri1, iconUri1);
+				rc.Put (Aef.Notification.SourceColumns.IconUri2, iconUri2);
+				rc.Put (Aef.Notification.SourceColumns.IconUriBlackwhite, iconUriBlackWhite);
 				rc.Put (Aef.Notification.SourceColumns.UpdateTime, updateTime);
 				rc.Put (Aef.Notification.SourceColumns.Name, sourceName);
-				rc.Put (Aef.Notification.SourceColumns.ExtensionSpecificId, extensionSpeceficId);
+				rc.Put (Aef.Notification.SourceColumns.ExtensionSpecificId, extensionSpecificId);
 				rc.Put (Aef.Notification.SourceColumns.PackageName, Context.PackageName);
 				rc.Put (Aef.Notification.SourceColumns.TextToSpeech, ttsText);
 				rc.Put (Aef.Notification.SourceColumns.Enabled, true);
