@@ -264,8 +264,7 @@ namespace SmartExtensionCS.Utils
 
         private static bool GetBoolExtraKey(Intent intent, string key)
         {
-            bool ret = intent.GetBooleanExtra(key, false);
-            return ret;
+            return intent.GetBooleanExtra(key, false);
         }
 
         /// <summary>
@@ -302,10 +301,10 @@ namespace SmartExtensionCS.Utils
             {
                 Android.Text.Format.Time t = new Android.Text.Format.Time();
                 t.Set(currentTime);
-                long Gmtoff = t.Gmtoff;
+                long gmtoff = t.Gmtoff;
                 // Both days use the current zone offset so the difference counts calendar days.
-                int julianDay = Android.Text.Format.Time.GetJulianDay(publishedTime, Gmtoff);
-                int currentJulianDay = Android.Text.Format.Time.GetJulianDay(currentTime, Gmtoff);
+                int julianDay = Android.Text.Format.Time.GetJulianDay(publishedTime, gmtoff);
+                int currentJulianDay = Android.Text.Format.Time.GetJulianDay(currentTime, gmtoff);
                 int dayOffset = julianDay - currentJulianDay;
 
                 publishedTime = currentTime + dayOffset * Android.Text.Format.DateUtils.DayInMillis;

@@ -43,9 +43,7 @@ namespace SmartExtensionCS.Utils.Registration
                         {
                             while (cursor.MoveToNext())
                             {
-                                // This column is the display row's own ID, despite the variable's
-                                // name.
-                                long deviceId = cursor.GetLong(cursor.GetColumnIndexOrThrow(DisplayColumns.Id));
+                                long displayId = cursor.GetLong(cursor.GetColumnIndexOrThrow(DisplayColumns.Id));
                                 int height = cursor.GetInt(cursor.GetColumnIndexOrThrow(DisplayColumns.DisplayHeight));
                                 int width = cursor.GetInt(cursor.GetColumnIndexOrThrow(DisplayColumns.DisplayWidth));
                                 int colors = cursor.GetInt(cursor.GetColumnIndexOrThrow(DisplayColumns.Colors));
@@ -54,7 +52,7 @@ namespace SmartExtensionCS.Utils.Registration
                                 // Flags count as true only when the stored value is exactly 1.
                                 bool tapTouch = cursor.GetInt(cursor.GetColumnIndexOrThrow(DisplayColumns.TapTouch)) == 1;
                                 bool motionTouch = cursor.GetInt(cursor.GetColumnIndexOrThrow(DisplayColumns.MotionTouch)) == 1;
-                                DisplayInfo displayInfo = new DisplayInfo(deviceId, width, height, colors, refreshRate, latency, tapTouch, motionTouch);
+                                DisplayInfo displayInfo = new DisplayInfo(displayId, width, height, colors, refreshRate, latency, tapTouch, motionTouch);
 
                                 displayInfoList.Add(displayInfo);
                             }
@@ -149,13 +147,13 @@ namespace SmartExtensionCS.Utils.Registration
                         {
                             while (cursor.MoveToNext())
                             {
-                                long deviceId = cursor.GetLong(cursor.GetColumnIndexOrThrow(InputColumns.Id));
+                                long inputId = cursor.GetLong(cursor.GetColumnIndexOrThrow(InputColumns.Id));
                                 bool enabled = cursor.GetInt(cursor.GetColumnIndexOrThrow(InputColumns.Enabled)) == 1;
-                                long keypaddataId = cursor.GetLong(cursor.GetColumnIndexOrThrow(InputColumns.KeyPadId));
+                                long keyPadId = cursor.GetLong(cursor.GetColumnIndexOrThrow(InputColumns.KeyPadId));
                                 // One key-pad query runs for each input row; a missing key pad
                                 // gives null keypadInfo.
-                                keyPadInfo keypadInfo = GetKeyPad(keypaddataId);
-                                InputInfo inputInfo = new InputInfo(deviceId, enabled, keypadInfo);
+                                keyPadInfo keypadInfo = GetKeyPad(keyPadId);
+                                InputInfo inputInfo = new InputInfo(inputId, enabled, keypadInfo);
 
                                 inputInfoList.Add(inputInfo);
                             }

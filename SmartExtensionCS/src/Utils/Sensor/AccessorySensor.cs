@@ -172,7 +172,7 @@ namespace SmartExtensionCS.Utils.Sensor
         /// </summary>
         private void SendSensorStartListeningIntent()
         {
-            var sendIntent = new Intent("com.sonyericsson.extras.aef.sensor.REGISTER_LISTENER");
+            var sendIntent = new Intent(Aef.Sensor.Intents.SensorRegisterListenerIntent);
             sendIntent.PutExtra(Aef.Sensor.Intents.ExtraSensorId, SensorId);
             sendIntent.PutExtra(Aef.Sensor.Intents.ExtraSensorLocalServerSocketName, SocketName);
             sendIntent.PutExtra(Aef.Sensor.Intents.ExtraSensorRequestedRate, (int)SensorRate);
@@ -237,23 +237,23 @@ namespace SmartExtensionCS.Utils.Sensor
         /// </summary>
         private AccessorySensorEventArgs DecodeSensorData(System.IO.Stream istream)
         {
-            var d = new System.IO.BinaryReader(istream);
-            var sensor_id = d.ReadInt32();
-            var timestamp = d.ReadInt64();
+            var reader = new System.IO.BinaryReader(istream);
+            var sensorId = reader.ReadInt32();
+            var timestamp = reader.ReadInt64();
 
-            var values_length = d.ReadInt32();
+            var valuesLength = reader.ReadInt32();
             // A negative count is rejected before allocating; for example, a count of 3 reads 12
             // more bytes.
-            if (values_length < 0)
+            if (valuesLength < 0)
             {
                 throw new FormatException("Invalid sensor value count");
             }
             var values = new System.Collections.Generic.List<float>();
-            for (int i = 0; i < values_length; i++)
+            for (int i = 0; i < valuesLength; i++)
             {
-                values.Add(d.ReadSingle());
+                values.Add(reader.ReadSingle());
             }
-            return new AccessorySensorEventArgs(sensor_id, timestamp, values.ToArray());
+            return new AccessorySensorEventArgs(sensorId, timestamp, values.ToArray());
         }
     }
 }

@@ -218,7 +218,6 @@ namespace SmartExtensionCS.Utils.Widget
 		{
 			ICursor cursor = null;
 
-	        long currentTime = Java.Lang.JavaSystem.CurrentTimeMillis();
             // The sort string carries "limit 1" so that only the newest event comes back.
             cursor = NotificationUtil.QueryEventsFromEnabledSources(Context, EventProjection, null, null, EventColumns.PublishedTime + " desc limit 1");
             if(cursor != null)
