@@ -93,7 +93,7 @@ namespace SmartExtensionCS.Utils
             try
             {
                 cursor = context.ContentResolver.Query(Aef.Registration.Device.Uri, null,
-                        string.Format("{0} = 1", Aef.Registration.DeviceColumns.AccessoryConnected), null, null);
+                        string.Format("{0} = {1}", Aef.Registration.DeviceColumns.AccessoryConnected, Aef.Registration.AccessoryConnectionStatus.Connected), null, null);
                 if (cursor != null)
                 {
                     return cursor.Count > 0;
